@@ -1,0 +1,4 @@
+namespace Landetor.Business.Core.Placing.Objects
+{
+	using Landetor.Common.Math;
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace Landetor.Common.Resource.Style
+{
+    public partial class LandetorInformationWindow
+    {
+        public LandetorInformationWindow()
+        {
+            // Loads the XAML markup for this window.
+            InitializeComponent();
+        }
+    }
+}

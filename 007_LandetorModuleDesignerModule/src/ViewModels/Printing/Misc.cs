@@ -1,0 +1,3 @@
+namespace Landetor.Module.DesignerModule.ViewModels.Printing
+{
+}
