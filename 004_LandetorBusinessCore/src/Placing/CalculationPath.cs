@@ -1,6 +1,5 @@
 namespace Landetor.Business.Core.Placing
 {
-	using Landetor.Business.Core.Placing.Objects.SectionHydroVisitors;
 	using Landetor.Model.DTO.Core;
 	using System.Collections.Generic;
 	using System.Linq;

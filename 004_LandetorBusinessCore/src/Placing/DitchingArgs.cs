@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Landetor.Common.Math;
 
 using Landetor.Common.Designer.Scene;
-using Landetor.Common.Hydro;
 
 
 namespace Landetor.Business.Core.Placing

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Landetor.Model.DTO.Core;
-using Landetor.Common.Designer.Settings;
 using Landetor.Business.Core.Placing.Objects;
 
 namespace Landetor.Business.Core.Placing {

@@ -3,7 +3,6 @@ namespace Landetor.Business.Core.Placing
 	using Landetor.Business.Core.Placing.Objects;
 	using Landetor.Business.Core.Repository;
 	using Landetor.Common.Async;
-	using Landetor.Common.Collections;
 	using Landetor.Common.Math;
 	using Landetor.Model.DTO.Core;
 	using System;
@@ -141,7 +140,7 @@ namespace Landetor.Business.Core.Placing
 			Vector2 edgeNormal;
 			Vector2[] orientedBoundPoints = this.findOrientedBound(bound, out edgeDir, out edgeNormal);
 			
-			Vector2 bottomRight = orientedBoundPoints[2];
+			Vector2 bottomRight = orientedBoundPoints.OrderBy(p => p.Dot(edgeDir) + p.Dot(edgeNormal)).First();
 
 			// Adds one delta to each side, and both loops start at -delta/2, so the grid overhangs
 			// the rectangle by half a spacing on each end.
@@ -329,13 +328,9 @@ namespace Landetor.Business.Core.Placing
 			return asyncResult;
 		}
 
-		/// <summary>
-		/// The result type here is DripperPlacingResult, while Begin completes with an IList of
-		/// results.
-		/// </summary>
-		public DripperPlacingResult EndExecuteGridPlacing(IAsyncResult asyncResult)
+		public IList<DripperPlacingResult> EndExecuteGridPlacing(IAsyncResult asyncResult)
 		{
-			AsyncResult<DripperPlacingResult> typedAsyncResult = AsyncResult<DripperPlacingResult>.End(asyncResult);
+			AsyncResult<IList<DripperPlacingResult>> typedAsyncResult = AsyncResult<IList<DripperPlacingResult>>.End(asyncResult);
 			return typedAsyncResult.Result;
 		}
 	}

@@ -30,8 +30,8 @@ namespace Landetor.Business.Core.Placing
         }
 
         /// <summary>
-        /// The diameter is cast to int here but compared uncast in GetBiggerTube. The tubes are
-        /// sorted by diameter, so FirstOrDefault returns the next larger one, or null.
+        /// The diameter is cast to int here and in GetBiggerTube, as the segment stores it. The
+        /// tubes are sorted by diameter, so FirstOrDefault returns the next larger one, or null.
         /// </summary>
         internal bool BiggerTubeExists(int refTubeDiameter)
         {
@@ -40,7 +40,7 @@ namespace Landetor.Business.Core.Placing
 
         internal Tube GetBiggerTube(int refTubeDiameter)
         {
-            return AvailableTubes.FirstOrDefault(el => el.Diameter > refTubeDiameter);
+            return AvailableTubes.FirstOrDefault(el => (int)el.Diameter > refTubeDiameter);
         }
 
         /// <summary>

@@ -298,11 +298,10 @@ namespace Landetor.Business.Core.Placing
                 }
             }
 
-            // Efficiency of 8 or more matches no row, and the factor becomes 1 instead of a drop
-            // percentage.
+            // Efficiency of 8 or more matches no row and uses the highest row without extrapolating.
             if (lower == null && upper == null)
             {
-                return 1;
+                return pressureDropList.Last().GetDropPercent(tubeDiameter, tubeType);
             }
             // Efficiency below 1 uses the lowest row without extrapolating.
             if (lower == null && upper != null)

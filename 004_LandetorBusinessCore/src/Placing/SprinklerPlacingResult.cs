@@ -4,7 +4,6 @@ using Landetor.Common.Math;
 using Landetor.Model.DTO.Core;
 
 using Clipper;
-using Landetor.Common.Hydro;
 
 namespace Landetor.Business.Core.Placing
 {

@@ -215,7 +215,7 @@ namespace Landetor.Business.Core.Placing {
                             curRadius = newRadius;
                             curPos = minFactor * (curRadius + minR);
                             if (prevRadius > endRadius) {
-                                curPos = edgeLength - curDist;
+                                curPos = edgeLength - minFactor * (curRadius + minR);
                             }
                         }
                     }

@@ -1,7 +1,6 @@
 namespace Landetor.Business.Core.Placing
 {
 	using Landetor.Business.Core.Placing.Objects;
-	using Landetor.Common.Collections;
 	using Landetor.Common.Math;
 	using System;
 	using System.Collections.Generic;

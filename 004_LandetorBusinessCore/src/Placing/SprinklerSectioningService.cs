@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Business.Core.Placing.Objects;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Math;
@@ -308,7 +308,7 @@ namespace Landetor.Business.Core.Placing
                 }
             }
             else {
-                hydroCalcArgs.AvailableTubes = args.TubeRepository.GetAll();
+                hydroCalcArgs.AvailableTubes = args.TubeRepository.GetAll().OrderBy(t => t.Diameter).ToList();
             }
 
             // An empty tube list ends the check as passed, so with no tubes a section is never
@@ -1136,13 +1136,13 @@ namespace Landetor.Business.Core.Placing
         /// <summary>
         /// A cell is walkable when it or any of its eight neighbours lies inside the bound. This
         /// lets paths run along the edge instead of only through cell centres strictly inside it.
-        /// For example, a bound 10.2 wide with a step of 0.5 gives ceil(20.4) = 21 columns.
+        /// For example, a bound 10.2 wide with a step of 0.5 gives ceil(20.4) + 1 = 22 columns.
         /// </summary>
         private SpatialAStar<gridNode, object> createSpatialAStar(SprinklerBound bound, SprinklerSectioningArgs args)
         {
             var sprinklerGridDelta = args.SprinklerGridDelta;
-            var width = (int)Math.Ceiling((bound.BottomRight.x - bound.TopLeft.x) / sprinklerGridDelta);
-            var height = (int)Math.Ceiling((bound.BottomRight.y - bound.TopLeft.y) / sprinklerGridDelta);
+            var width = (int)Math.Ceiling((bound.BottomRight.x - bound.TopLeft.x) / sprinklerGridDelta) + 1;
+            var height = (int)Math.Ceiling((bound.BottomRight.y - bound.TopLeft.y) / sprinklerGridDelta) + 1;
 
             var grid = new gridNode[width, height];
 
@@ -1185,8 +1185,8 @@ namespace Landetor.Business.Core.Placing
             var maxX = Math.Max(to.x, from.x);
             var maxY = Math.Max(to.y, from.y);
 
-            var width = (int)Math.Ceiling(Math.Abs(maxX - minX) / sprinklerGridDelta);
-            var height = (int)Math.Ceiling(Math.Abs(maxY - minY) / sprinklerGridDelta);
+            var width = (int)Math.Ceiling(Math.Abs(maxX - minX) / sprinklerGridDelta) + 1;
+            var height = (int)Math.Ceiling(Math.Abs(maxY - minY) / sprinklerGridDelta) + 1;
 
             var grid = new gridNode[width, height];
 

@@ -39,11 +39,11 @@ namespace Landetor.Business.Core.Repository
         /// Filters connectors by the given values.
         /// </summary>
         IList<Connector> GetByCriteria(
-            string name, 
-            Guid producerId, 
-            double tubeInDiameter, 
-            double tubeOutDiameter, 
-            ConnectorType connectorType, 
-            ConnectorSize connectorSize);
+            string name = null, 
+            Guid producerId = default(Guid), 
+            double tubeInDiameter = 0, 
+            double tubeOutDiameter = 0, 
+            ConnectorType connectorType = ConnectorType.Unknown, 
+            ConnectorSize connectorSize = ConnectorSize.Unknown);
 	}
 }

@@ -5,7 +5,6 @@ using System.Windows;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Scene.Interfaces;
 using Landetor.Model.DTO.Core;
-using Landetor.Model.DTO.Core.Hydraulic;
 
 namespace Landetor.Common.Designer
 {
@@ -150,7 +149,7 @@ namespace Landetor.Common.Designer
 
         /// <summary>
         /// Page sizes are in centimetres, given landscape first and swapped for other orientations.
-        /// A size other than A3 or A4 gives a 0 by 0 size.
+        /// A size other than A0, A3 or A4 gives a 0 by 0 size.
         /// </summary>
         public static Size GetPageSizeForType(PageSize pageSize, PageOrientation pageOrientation)
         {
@@ -162,6 +161,10 @@ namespace Landetor.Common.Designer
 
             switch (pageSize)
             {
+                case PageSize.A0:
+                    height = 84.1;
+                    width = 118.9;
+                    break;
                 case PageSize.A3:
                     height = 29.7;
                     width = 42.0;
@@ -257,6 +260,7 @@ namespace Landetor.Common.Designer
                 case ConnectorType.Rura_lacznik: return Resource.Common.Rura_lacznik;
                 case ConnectorType.Szybkozlacza_przelot: return Resource.Common.Szybkozlacza_przelot;
                 case ConnectorType.Szybkozlacza_kolanko: return Resource.Common.Szybkozlacza_kolanko;
+                case ConnectorType.CloseCap: return "Zaślepka";
 
                 case ConnectorType.Unknown: return "";
             
@@ -266,8 +270,8 @@ namespace Landetor.Common.Designer
         }
 
         /// <summary>
-        /// Short labels exist only for the types listed; quick-connector types fall to default and
-        /// throw.
+        /// Short labels exist only for the types listed; quick-connector types and CloseCap fall to
+        /// default and throw.
         /// </summary>
         public static string GetConnectorTypeShortName(ConnectorType connType)
         {
@@ -297,6 +301,7 @@ namespace Landetor.Common.Designer
             {
                 case ConnectorSize.FI50: return "1/2'";
                 case ConnectorSize.FI75: return "3/4'";
+                case ConnectorSize.SrpinklerFastConnector1: return "Szybkozłącze 1";
                 case ConnectorSize.Unknown: return "-";
                     
                 default:

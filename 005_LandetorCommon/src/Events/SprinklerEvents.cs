@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Practices.Prism.Events;
-using Landetor.Model.DTO.Core.Hydraulic;
 
 namespace Landetor.Common.Events
 {

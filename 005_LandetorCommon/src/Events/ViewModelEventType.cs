@@ -7,6 +7,13 @@ namespace Landetor.Common.Events
         /// </summary>
         Added = 1,
         Deleted = 2,
-        Edited = 3
+        Edited = 3,
+
+        Add = Added,
+        InsertObject = Added,
+        Delete = Deleted,
+        DeleteObject = Deleted,
+        Edit = Edited,
+        UpdateObject = Edited
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using Landetor.Common.FileSource;
-using Landetor.FileSource;
 using System.ComponentModel.Composition;
 using System.Windows;
 
@@ -128,9 +127,7 @@ namespace Landetor.Common.Designer.FileSource
                     return null;
                 }
 
-                // AbsolutePath keeps URI escaping, so a path with spaces may fail to read and
-                // return null.
-                string path = src.UriSource.AbsolutePath;
+                string path = src.UriSource.LocalPath;
                 try
                 {
                     byte[] buf = File.ReadAllBytes(path);

@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Landetor.Common.Designer.Layer.Resources;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Globalization;
 using Landetor.Common.Events;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using ISPrism.ViewModel.Common.Collections;
 using Landetor.Common.Designer.Scene.Interfaces;
-using Landetor.Common.ServiceLocation;
 using System.Windows;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using ISPrism.ViewModel.Common.Collections;
 using Landetor.Common.Designer.Scene.Interfaces;
-using Landetor.Common.ServiceLocation;
 
 namespace Landetor.Common.Designer.Scene
 {

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using ISPrism.ViewModel.Common.Collections;
 using System.Windows.Ink;
 using System.Windows;
-using Landetor.Common.ServiceLocation;
 
 namespace Landetor.Common.Designer.Scene
 {

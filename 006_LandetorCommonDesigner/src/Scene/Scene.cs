@@ -8,7 +8,6 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Xml;
 
-using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.ViewModel;
 
 using Landetor.Model.DTO.Core;

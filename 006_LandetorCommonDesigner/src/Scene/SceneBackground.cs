@@ -4,7 +4,7 @@ using ISPrism.ViewModel.Common.Collections;
 using Microsoft.Practices.Prism.ViewModel;
 using System.Runtime.Serialization;
 using Landetor.Common.FileSource;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Landetor.Common.Designer.Scene
 {

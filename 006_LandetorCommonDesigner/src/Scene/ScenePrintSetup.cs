@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Microsoft.Practices.Prism.ViewModel;
-using Landetor.Common.ServiceLocation;
 
 namespace Landetor.Common.Designer.Scene
 {

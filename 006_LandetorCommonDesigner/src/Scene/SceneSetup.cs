@@ -3,8 +3,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using Microsoft.Practices.Prism.ViewModel;
 using ISPrism.ViewModel.Common.Collections;
-using Landetor.Common.Primitives;
-using Landetor.Common.ServiceLocation;
 using System.Windows.Threading;
 using System.Windows.Resources;
 using System.Runtime.Serialization;

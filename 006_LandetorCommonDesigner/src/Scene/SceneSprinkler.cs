@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.ComponentModel.Composition;
 using System.Runtime.Serialization;
 using System.ComponentModel;
-using Landetor.Common.Designer.Scene.Resources;
 using System.Windows;
 using System.Windows.Media;
 using Landetor.Common.Designer.Scene.Interfaces;
@@ -345,7 +344,7 @@ namespace Landetor.Common.Designer.Scene
             {
                 // The angle is rounded to whole degrees; 180 is nudged to 179.6 or 180.4 so the
                 // rotated vector is not exactly opposite and the arc side stays clear.
-                _angle = Math.Round(value);
+                _angle = System.Math.Round(value);
 
                 // adjust value for 1 degree for 180 degree, since angle calcualted by math operations is not accurate enaugh
                 if ((int)_angle == 180)
@@ -695,7 +694,7 @@ namespace Landetor.Common.Designer.Scene
                     
                     // An edge about 2 * Radius long (within 0.015 after rounding) is taken as the
                     // chord across a half circle, e.g. radius 5 matches lengths 9.985 to 10.015.
-                    if (Math.Round(Math.Abs(Radius * 2.0 - lenBetween), 4) <= 0.015)
+                    if (System.Math.Round(System.Math.Abs(Radius * 2.0 - lenBetween), 4) <= 0.015)
                     {
                         if (isClockwise)
                         {

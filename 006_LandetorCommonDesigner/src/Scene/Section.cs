@@ -1,7 +1,7 @@
 namespace Landetor.Common.Designer.Scene
 {
     using Microsoft.Practices.Prism.ViewModel;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using System.Linq;
     using Landetor.Common.Math;

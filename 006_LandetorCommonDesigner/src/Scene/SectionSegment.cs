@@ -1,6 +1,6 @@
 namespace Landetor.Common.Designer.Scene
 {
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using System;
     using System.Collections.Generic;

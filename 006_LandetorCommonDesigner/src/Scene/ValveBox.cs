@@ -1,10 +1,8 @@
 using System.Windows;
 using Microsoft.Practices.Prism.ViewModel;
 using Landetor.Common.Designer.Scene.Interfaces;
-using Landetor.Common.ServiceLocation;
 using System;
 using System.Windows.Media;
-using Landetor.Common.Data.Helpers;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

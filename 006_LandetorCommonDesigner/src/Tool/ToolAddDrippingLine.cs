@@ -7,7 +7,7 @@ using ISPrism.ViewModel.Common.Collections;
 using Landetor.Common.Designer.Input;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Tool.Resources;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Landetor.Common.Designer.Tool
 {
@@ -108,7 +108,7 @@ namespace Landetor.Common.Designer.Tool
             {
                 // The container returns a new line each call, since the line is exported
                 // NonShared.
-                var ditch = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IDrippingLine>();
+                var ditch = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDrippingLine>();
                 // Points are copied, so clearing them below does not empty the new line's route.
                 ditch.AddVariant(_toolObject.LinePoints);
                 // The line shows nothing until a variant is made current; this also sets the index

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Common.Designer.Input;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Tool.Resources;

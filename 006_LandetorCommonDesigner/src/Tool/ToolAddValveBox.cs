@@ -5,7 +5,7 @@ using System.Windows.Input;
 using Landetor.Common.Designer.Input;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Tool.Resources;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.ViewModel;
 using System.ComponentModel;
 

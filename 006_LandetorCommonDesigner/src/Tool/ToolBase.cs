@@ -9,7 +9,7 @@ using Landetor.Common.Events;
 using Landetor.Common.Designer.Tool.Resources;
 using Landetor.Common.Math;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
 

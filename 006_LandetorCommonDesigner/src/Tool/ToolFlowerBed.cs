@@ -6,7 +6,7 @@ using Landetor.Common.Designer.Scene;
 using Microsoft.Practices.Prism.ViewModel;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Landetor.Common.Designer.Tool
 {
@@ -116,10 +116,5 @@ namespace Landetor.Common.Designer.Tool
         public ObservableCollection<Point> FlowerBedPoints { get; private set; }
 
         #endregion
-    }
-
-    public interface IFlowerBedToolObject : IToolObject
-    {
-        ObservableCollection<Point> FlowerBedPoints { get;}
     }
 }

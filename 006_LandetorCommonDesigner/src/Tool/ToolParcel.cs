@@ -3,7 +3,7 @@ using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Input;
 using System.Windows;
 using Landetor.Common.Designer.Tool.Resources;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Input;
 
 namespace Landetor.Common.Designer.Tool

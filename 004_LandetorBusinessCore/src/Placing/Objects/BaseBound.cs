@@ -102,7 +102,7 @@ namespace Landetor.Business.Core.Placing.Objects
         }
         internal Vector2 FindClosestTo(Vector2 point)
         {
-            return FindClosestTo(point, null);
+            return FindClosestTo(point, (IEnumerable<Edge>)null);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Landetor.Model.DTO.Core;
-using Landetor.Common.Hydro;
 
 namespace Landetor.Business.Core.Placing.Objects
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Landetor.Model.DTO.Core;
 using Landetor.Common.Math;
-using Landetor.Common.Hydro;
 
 using Landetor.Common.Designer.Scene;
 

@@ -5,7 +5,6 @@ namespace Landetor.Common.Designer.Layer
     using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.Windows;
-    using System.Windows.Controls;
 
     public interface ILayerManager
     {

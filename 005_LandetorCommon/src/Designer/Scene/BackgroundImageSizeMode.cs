@@ -6,6 +6,13 @@ namespace Landetor.Common.Designer.Scene
     public enum BackgroundImageSizeMode
     {
         Normal,
-        FitToPage
+        FitToPage,
+
+        /// <summary>The image at its own size times BackgroundImageScale.</summary>
+        Original = Normal,
+        Scale = Normal,
+        /// <summary>The image stretched to the page.</summary>
+        Stretch = FitToPage,
+        AlignWithPage = FitToPage
     }
 }

@@ -7,6 +7,9 @@ namespace Landetor.Common.Designer.Scene
     {
         Unknown,
         Horizontal,
-        Vertical
+        Vertical,
+
+        Landscape = Horizontal,
+        Portrait = Vertical
     }
 }

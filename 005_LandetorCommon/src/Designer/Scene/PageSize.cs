@@ -7,6 +7,7 @@ namespace Landetor.Common.Designer.Scene
     {
         Unknown,
         A3,
-        A4
+        A4,
+        A0
     }
 }

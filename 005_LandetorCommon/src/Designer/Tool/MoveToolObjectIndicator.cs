@@ -7,6 +7,11 @@ namespace Landetor.Common.Designer.Tool
     {
         None,
         Arrows, 
-        Circle
+        Circle,
+
+        CrossArrows = Arrows,
+        Cross = Arrows,
+        CircularArrows = Circle,
+        Round = Circle
     }
 }

@@ -3,7 +3,6 @@ namespace Landetor.Common.Designer.Scene.Interfaces
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Windows;
-    using System.Windows.Controls;
 
     using Landetor.Common.Math;
 

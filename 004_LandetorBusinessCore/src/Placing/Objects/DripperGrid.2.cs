@@ -1,4 +1,0 @@
-namespace Landetor.Business.Core.Placing.Objects
-{
-	using Landetor.Common.Math;
-}
