@@ -1,10 +1,13 @@
 using System.ComponentModel.Composition.Hosting;
+using System.Configuration;
 using System.Globalization;
 using System.Threading;
 using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.MefExtensions;
+using Landetor.Business.Core.Repository;
 using Landetor.Common.Events;
+using Landetor.Common.ViewModel;
 
 namespace Landetor.Shell
 {
@@ -20,6 +23,9 @@ namespace Landetor.Shell
             AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Bootstrapper).Assembly));
             AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Landetor.Common.Designer.Scene.Scene).Assembly));
             AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Landetor.Business.Core.Placing.SprinklerPlacingService).Assembly));
+            AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Landetor.Module.DesignerModule.DesignerModule).Assembly));
+            AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Landetor.Module.EquipmentModule.EquipmentModule).Assembly));
+            AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Landetor.Module.GeneratorModule.GeneratorModule).Assembly));
         }
 
         protected override DependencyObject CreateShell()
@@ -34,8 +40,14 @@ namespace Landetor.Shell
             Application.Current.MainWindow.Show();
         }
 
+        /// <summary>
+        /// The catalogue storage (from the "Landetor" connection string of App.config) and the
+        /// view model maps are set up before any module reads the catalogue.
+        /// </summary>
         protected override void InitializeModules()
         {
+            CatalogueStorage.Configure(ConfigurationManager.ConnectionStrings["Landetor"].ConnectionString);
+            ViewModelMaps.Configure();
             base.InitializeModules();
 
             var culture = new CultureInfo("pl-PL");

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Landetor.Module.DesignerModule.ViewModels;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 
 namespace Landetor.Module.DesignerModule.Views
 {

@@ -6,11 +6,8 @@ using Landetor.Common.Events;
 using Landetor.Common.ViewModel;
 using ISPrism.ViewModel.Common.Commands;
 using System.ComponentModel.Composition;
-using ISPrism.ViewModel.Common.Property;
 using Landetor.Common;
-using Microsoft.Practices.ServiceLocation;
-using ISCMS.Resource.Manager.Local;
-using Landetor.Common.Properties;
+using CommonServiceLocator;
 using Landetor.Module.EquipmentModule.Properties;
 using Landetor.Model.DTO.Core;
 

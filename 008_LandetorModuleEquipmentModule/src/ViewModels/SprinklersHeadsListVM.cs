@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
-using ISPrism.Region.Common;
 using ISPrism.ViewModel.Common;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;

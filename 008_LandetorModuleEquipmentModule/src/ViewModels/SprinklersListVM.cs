@@ -276,9 +276,9 @@ namespace Landetor.Module.EquipmentModule.ViewModels
         {
             Sprinklers = LandetorEditableCollection<SprinklerVM, Sprinkler, SprinklersVM>.GetList(_sprinklersRepository.SessionFactoryName,
                 () => _sprinklersRepository.GetByCriteria(
-                    name: _filterSprinklerName,
-                    sprinklerType: _filterSprinklerType != null ? _filterSprinklerType.SprinklerType : 0,
-                    producerId: _filterSprinklerProducer != null ? _filterSprinklerProducer.Id : Guid.Empty,
+                    filterSprinklerName: _filterSprinklerName,
+                    filterSprinklerType: _filterSprinklerType != null ? _filterSprinklerType.SprinklerType : 0,
+                    filterProducerId: _filterSprinklerProducer != null ? _filterSprinklerProducer.Id : Guid.Empty,
                     connectorSize: _filterConnectorSize != null ? _filterConnectorSize.ConnectorSize : 0
                     ));
         }

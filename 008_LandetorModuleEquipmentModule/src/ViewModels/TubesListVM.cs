@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Windows.Input;
 using Landetor.Business.Core.Repository;
 using Landetor.Common.Events;
-using Landetor.Common.Resource.Base;
 using Landetor.Common.ViewModel;
 using Landetor.Model.DTO.Core;
 using ISPrism.ViewModel.Common;

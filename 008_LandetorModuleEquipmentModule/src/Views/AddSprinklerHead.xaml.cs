@@ -2,7 +2,6 @@ using Microsoft.Practices.Prism.Events;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Landetor.Common.Resource.Base;
 using Landetor.Common.Resource.Control;
 using Landetor.Module.EquipmentModule.ViewModels;
 

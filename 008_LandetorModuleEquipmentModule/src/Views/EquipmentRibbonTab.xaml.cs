@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using Landetor.Module.EquipmentModule.ViewModels;
 
 namespace Landetor.Module.EquipmentModule.Views

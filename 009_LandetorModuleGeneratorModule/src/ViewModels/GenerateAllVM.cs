@@ -8,8 +8,7 @@ using System.Windows.Input;
 using ISPrism.ViewModel.Common.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
-using Landetor.Business.Core.Helpers;
+using CommonServiceLocator;
 using Landetor.Business.Core.Repository;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Events;
@@ -132,6 +131,7 @@ namespace Landetor.Module.GeneratorModule.ViewModels
             catch (Exception e)
             {
                 //swallow exception, because otherwise the command container thinks, that the command couldn't be executed at all, and stops execution of other commands
+                generationEndedWithError(uiScheduler);
             }
             return true;
         }
@@ -162,8 +162,8 @@ namespace Landetor.Module.GeneratorModule.ViewModels
             //start drippers generation
             IList<Task> drippersTasks = null;
 
-			// An exception thrown while creating dripper tasks is swallowed, and nothing on that
-			// path clears the busy state.
+			// An exception thrown while creating dripper tasks is swallowed after ending the busy
+			// state.
 			try
 			{
 				drippersTasks = _generateDrippersVM.CreateGenerationTasks(token);
@@ -186,7 +186,7 @@ namespace Landetor.Module.GeneratorModule.ViewModels
 			}
 			catch
 			{
-
+				generationEndedWithError(uiScheduler);
 			}
         }
         private void drippersGenerationFinished(Task[] drippersTasks, TaskScheduler uiScheduler, CancellationToken token)

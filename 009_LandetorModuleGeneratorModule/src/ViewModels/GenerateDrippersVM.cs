@@ -8,14 +8,13 @@ using System.Windows;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Business.Core.Placing;
 using Landetor.Business.Core.Placing.Objects;
 using Landetor.Business.Core.Repository;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Events;
 using Landetor.Common.Math;
-using Landetor.Common.ViewModel.Ribbon;
 using ISPrism.ViewModel.Common.Commands;
 using System.Windows.Input;
 

@@ -10,7 +10,7 @@ using ISPrism.ViewModel.Common;
 using ISPrism.ViewModel.Common.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Business.Core.Placing;
 using Landetor.Business.Core.Placing.Objects;
 using Landetor.Business.Core.Repository;

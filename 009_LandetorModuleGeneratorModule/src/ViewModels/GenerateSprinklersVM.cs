@@ -19,7 +19,7 @@ using Landetor.Common.Designer.Scene.Interfaces;
 using Landetor.Common.Events;
 using Landetor.Common.Math;
 using Landetor.Common.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Model.DTO.Core;
 
 namespace Landetor.Module.GeneratorModule.ViewModels

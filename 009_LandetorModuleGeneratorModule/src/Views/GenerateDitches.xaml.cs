@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Landetor.Common.Constants;
 using Landetor.Module.GeneratorModule.ViewModels;
 
 namespace Landetor.Module.GeneratorModule.Views

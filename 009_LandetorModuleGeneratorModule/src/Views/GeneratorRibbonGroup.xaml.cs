@@ -7,7 +7,7 @@ namespace Landetor.Module.GeneratorModule.Views
 {
     [ViewSortHint("200")]
 	[Export]
-	public partial class GeneratorRibbonGroup : Microsoft.Windows.Controls.Ribbon.RibbonGroup
+	public partial class GeneratorRibbonGroup : System.Windows.Controls.Ribbon.RibbonGroup
 	{
         public GeneratorRibbonGroup()
 		{

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using ISPrism.ViewModel.Common.Interactivity;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Common.FileSource;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;

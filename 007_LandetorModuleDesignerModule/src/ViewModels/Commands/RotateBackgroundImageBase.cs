@@ -1,4 +1,3 @@
-using ISPrism.ViewModel.Common;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Windows.Input;
@@ -6,7 +5,6 @@ using Landetor.Common.Designer;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Tool;
 using Landetor.Common.Designer.Input;
-using Landetor.Common.WCF.Service.SchemeDesigner;
 
 namespace Landetor.Module.DesignerModule.ViewModels.Commands
 {

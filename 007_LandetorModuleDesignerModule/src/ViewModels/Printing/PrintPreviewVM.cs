@@ -11,7 +11,7 @@ using Landetor.Module.DesignerModule.Views.Printing;
 using System.Windows.Xps.Packaging;
 using System.IO.Packaging;
 using System.IO;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 using System.Windows.Controls;
 using System.Printing;

@@ -7,7 +7,7 @@ namespace Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings
 	/// All behaviour comes from the path-object base class, typed to IObstacle.
 	/// </summary>
 	[Export]
-	public class ObstacleSettingsVM : PathObjectSettingsBaseVM<Common.Designer.Scene.IObstacle>
+	public class ObstacleSettingsVM : PathObjectSettingsBaseVM<Landetor.Common.Designer.Scene.IObstacle>
 	{
 	}
 }

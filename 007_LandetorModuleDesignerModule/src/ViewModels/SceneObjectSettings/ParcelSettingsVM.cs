@@ -1,5 +1,4 @@
 using System.Windows;
-using Landetor.Common.Designer.SnapEngine;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer;
 using System.ComponentModel.Composition;

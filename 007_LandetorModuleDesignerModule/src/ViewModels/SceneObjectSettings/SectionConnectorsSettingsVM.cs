@@ -136,7 +136,7 @@ namespace Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings
                 foreach (var item in sNodes)
                 {
                     // Only connector nodes are listed; other node types cannot take a connector.
-                    if (item.SectionNodeType == Common.Designer.Scene.SectionNodeType.Connector)
+                    if (item.SectionNodeType == Landetor.Common.Designer.Scene.SectionNodeType.Connector)
                     {
                         connEditList.Add(new EditableSectionConnector()
                         {

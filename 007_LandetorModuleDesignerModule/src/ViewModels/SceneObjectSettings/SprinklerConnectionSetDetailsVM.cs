@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Events;
@@ -13,8 +13,6 @@ using Landetor.Model.DTO.Core;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer;
 using Landetor.Common.ViewModel;
-using Landetor.Common.Rules;
-using Landetor.Common.Designer.Scene.Tools;
 using System.Windows.Input;
 using Landetor.Common;
 using Landetor.Common.Events;

@@ -59,7 +59,7 @@ namespace Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings
                 }
                 else
                 {
-                    return Common.Designer.Utils.PolyArea(_sceneObject.UsableArea);
+                    return Landetor.Common.Designer.Utils.PolyArea(_sceneObject.UsableArea);
                 }
             }
         }

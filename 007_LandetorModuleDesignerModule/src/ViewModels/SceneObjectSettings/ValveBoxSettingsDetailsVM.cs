@@ -2,11 +2,9 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using Landetor.Common.Designer.Scene;
 using ISPrism.ViewModel.Common.Commands;
-using ISPrism.ViewModel.Common.ViewModels;
 using Microsoft.Practices.Prism.Regions;
 using Landetor.Common.ViewModel;
 using Landetor.Business.Core.Repository;
-using Landetor.Common.Designer.Sprinkler;
 using Microsoft.Practices.Prism.ViewModel;
 
 namespace Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings

@@ -6,7 +6,6 @@ using Landetor.Model.DTO.Core;
 using System.ComponentModel.Composition;
 using Landetor.Business.Core.Repository;
 using Microsoft.Practices.Prism.Regions;
-using Landetor.Common.Wpf;
 using Landetor.Common.ViewModel;
 
 
@@ -94,8 +93,7 @@ namespace Landetor.Module.DesignerModule.ViewModels.ToolOptions
             ChooseSprinklerCommand = new ResultDelegateCommand<object, bool>((object obj) =>
             {
                 if( SelectedSprinkler != null && SelectedHead != null ){
-                    // SelectedSprinkler must also be a SprinklerVM, and ToolOptions must already
-                    // be set, or this throws.
+                    // ToolOptions must already be set, or this throws.
                     _toolOptions.SprinklerId = ((SprinklerVM)SelectedSprinkler).Id;
                     _toolOptions.SprinklerHeadId = SelectedHead.Id;
                     _toolOptions.SprinklerHeadRadius = SelectedHead.Range;

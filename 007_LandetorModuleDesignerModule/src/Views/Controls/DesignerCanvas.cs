@@ -10,7 +10,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Linq;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Globalization;
 using Landetor.Common.Events;
 using Landetor.Common.Designer.Tool;
@@ -913,7 +913,7 @@ namespace Landetor.Module.DesignerModule.Views.Controls
             {
                 if (canvas._toolObject != null)
                 {
-                    canvas.deleteVisual(canvas._toolObject);
+                    canvas.deleteVisual((Visual)canvas._toolObject);
                     canvas._toolObject.Dispose();
                     canvas._toolObject = null;
                 }
@@ -926,7 +926,7 @@ namespace Landetor.Module.DesignerModule.Views.Controls
                 canvas._toolObject = canvas._toolObjectVisualService.CreateVisual(canvas._transformProvider, args.NewValue as IToolObject);
                 // Added last, so the tool visual is drawn above the scene, grid and rulers.
                 if(canvas._toolObject != null)
-                    canvas.addVisual(canvas._toolObject);
+                    canvas.addVisual((Visual)canvas._toolObject);
             }
         }
 

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Common.Designer.Tool;
 using Landetor.Common;
 

@@ -3,8 +3,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using ZALDATRA.Model.DTO.Common;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.Globalization;
     using System.Windows.Documents;
     using System.Windows;
@@ -222,7 +221,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
         public ScenePaginator(Size pageSize, string contractorName, string description, ScenePaginatorSprinklersOptions sprinklerOptions, ScenePaginatorSectionsOptions sectionsOptions, ScenePaginatorCostsOptions costsOptions, bool drawEquipmentSummary, bool drawDitches) {
             // The resource strings used for headers, labels and number formats follow the current
             // UI culture.
-            PrintPreview.Culture = System.Globalization.CultureInfo.CurrentCulture;
+            Properties.PrintPreview.Culture = System.Globalization.CultureInfo.CurrentCulture;
 
             _headertypeface = new Typeface(new FontFamily("Arial"), FontStyles.Normal, FontWeights.Bold, FontStretches.Normal);
             _normaltypeface = new Typeface("Arial");
@@ -314,9 +313,9 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                 totalDitchLength += Utils.PathLength(ditch.Points);
 
             var infoBox = new CustomTextInfoBox(tranformPrivider, new string[] { 
-                string.Format(PrintPreview.CalkowitaDlugoscWykopow, totalDitchLength),
-                string.Format(PrintPreview.CenaZa1mWykopu, scene.SceneAccounting.DitchPricePerMeter),
-                string.Format(PrintPreview.CalkowityKosztWykopu, totalDitchLength * scene.SceneAccounting.DitchPricePerMeter)
+                string.Format(Properties.PrintPreview.CalkowitaDlugoscWykopow, totalDitchLength),
+                string.Format(Properties.PrintPreview.CenaZa1mWykopu, scene.SceneAccounting.DitchPricePerMeter),
+                string.Format(Properties.PrintPreview.CalkowityKosztWykopu, totalDitchLength * scene.SceneAccounting.DitchPricePerMeter)
             });
 
             pageVisual.PageInfoBox = infoBox;
@@ -336,7 +335,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             var section = scene.Sections[sectionIndex];
 
             var infoBox = new CustomTextInfoBox(tranformPrivider, new string[] { 
-                PrintPreview.Nazwa + ": " + section.Name,
+                Properties.PrintPreview.Nazwa + ": " + section.Name,
             });
 
             pageVisual.PageInfoBox = infoBox;
@@ -543,9 +542,9 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                     _sectionsElementsItems.Add(new TubeElementRowItem() {
                         ElementNumber = segment.SegmentNumber,
                         ConnectorSizeName = null,
-                        ElementName = tube != null ? tube.Name : PrintPreview.Nieznany,
+                        ElementName = tube != null ? tube.Name : Properties.PrintPreview.Nieznany,
                         ElementProducer = tube != null && tube.Producer != null ? tube.Producer.Name : "",
-                        ElementTypeName = PrintPreview.Rura,
+                        ElementTypeName = Properties.PrintPreview.Rura,
                         TubeDiameter = tube != null ? (int?)tube.Diameter : (int?)null,
                         ElementId = tube != null ? tube.Id : Guid.Empty,
                         ElementPrice = tube != null ? tube.PricePerMeter : 0,
@@ -558,10 +557,10 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                         Connector connector = _connectorRepository.GetById(node.ConnectorId);
                         _sectionsElementsItems.Add(new SectionElementRowItem() {
                             ElementNumber = node.NodeNumber,
-                            ConnectorSizeName = connector != null ? Utils.GetConnectorSizeName(connector.ConnectorSize) : PrintPreview.Nieznany,
-                            ElementName = connector != null ? connector.Name : PrintPreview.Nieznany,
+                            ConnectorSizeName = connector != null ? Utils.GetConnectorSizeName(connector.ConnectorSize) : Properties.PrintPreview.Nieznany,
+                            ElementName = connector != null ? connector.Name : Properties.PrintPreview.Nieznany,
                             ElementProducer = connector != null && connector.Producer != null ? connector.Producer.Name : "",
-                            ElementTypeName = connector != null ? Utils.GetConnectorTypeName(connector.ConnectorType) : PrintPreview.Nieznany,
+                            ElementTypeName = connector != null ? Utils.GetConnectorTypeName(connector.ConnectorType) : Properties.PrintPreview.Nieznany,
                             TubeDiameter = connector != null ? (int?)connector.TubeInDiameter : (int?)null,
                             ElementId = connector != null ? connector.Id : Guid.Empty,
                             ElementPrice = connector != null ? connector.Price : 0,
@@ -590,9 +589,9 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                     _sectionsElementsItems.Add(new SectionElementRowItem() {
                         ElementNumber = -1,
                         ConnectorSizeName = null,
-                        ElementName = valve != null ? valve.Name : PrintPreview.Nieznany,
+                        ElementName = valve != null ? valve.Name : Properties.PrintPreview.Nieznany,
                         ElementProducer = valve != null && valve.Producer != null ? valve.Producer.Name : "",
-                        ElementTypeName = PrintPreview.Elektrozawór,
+                        ElementTypeName = Properties.PrintPreview.Elektrozawór,
                         TubeDiameter = null,
                         ElementId = valve != null ? valve.Id : Guid.Empty,
                         ElementPrice = valve != null ? valve.Price : 0
@@ -627,7 +626,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                         EquipmentSpecification = sprinkler.SprinklerConnectorSizeName,
                         PricePerPiece = sprinkler.SprinklerPrice,
 
-                        CountDimension = PrintPreview.Szt
+                        CountDimension = Properties.PrintPreview.Szt
                     };
                     _equipmentItems.Add(rowItem);
                 }
@@ -639,12 +638,12 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
 
                     var rowItem = new EquipmentSummaryRowItem() {
                         EquipmentCount = similarHeads.Count(),
-                        EquipmentName = string.Format("{0} - {1}", sprinklerHead.HeaderName, PrintPreview.Głowica),
+                        EquipmentName = string.Format("{0} - {1}", sprinklerHead.HeaderName, Properties.PrintPreview.Głowica),
                         EquipmentProducer = sprinklerHead.HeaderProducer,
                         EquipmentSpecification = string.Format("{0}° / {1} m", sprinklerHead.HeaderAngle, sprinklerHead.HeaderRange),
                         PricePerPiece = sprinklerHead.HeadPrice,
 
-                        CountDimension = PrintPreview.Szt
+                        CountDimension = Properties.PrintPreview.Szt
                     };
                     _equipmentItems.Add(rowItem);
                 }
@@ -661,7 +660,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                         EquipmentSpecification = string.Format("{0} -> {1} / {2}", sprinklerConn.TubeInDiameter == null ? "-" : sprinklerConn.TubeInDiameter.Value.ToString(), sprinklerConn.TubeOutDiameter == null ? "-" : sprinklerConn.TubeOutDiameter.Value.ToString(), string.IsNullOrEmpty(sprinklerConn.ConnectorSizeName) ? "-" : sprinklerConn.ConnectorSizeName),
                         PricePerPiece = sprinklerConn.ConnectorPrice,
 
-                        CountDimension = PrintPreview.Szt
+                        CountDimension = Properties.PrintPreview.Szt
                     };
                     _equipmentItems.Add(rowItem);
                 }
@@ -691,7 +690,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                             rowItem.CountDimension = "m";
                         } else {
                             rowItem.EquipmentCount = similarCount;
-                            rowItem.CountDimension = PrintPreview.Szt;
+                            rowItem.CountDimension = Properties.PrintPreview.Szt;
                         }
 
                         _equipmentItems.Add(rowItem);
@@ -718,7 +717,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             // Kept in a field so the equipment page can print the same total as the cost page
             // without summing again.
             _equipmentCostRowItem = new CostSummaryRowItem();
-            _equipmentCostRowItem.CostName = PrintPreview.SumarycznyKosztCalegoOsprzetu;
+            _equipmentCostRowItem.CostName = Properties.PrintPreview.SumarycznyKosztCalegoOsprzetu;
             _equipmentCostRowItem.CostValue = _equipmentItems.Sum(el => el.TotalCost);
             _costItems.Add(_equipmentCostRowItem);
 
@@ -728,12 +727,12 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
 
             // Ditch cost is total ditch path length times the scene's price per metre, for example
             // 25 m * 12.00 = 300.00.
-            _costItems.Add(new CostSummaryRowItem() { CostName = PrintPreview.KosztWykopow, CostValue = ditchLength * scene.SceneAccounting.DitchPricePerMeter });
-            _costItems.Add(new CostSummaryRowItem() { CostName = PrintPreview.Kosztmontażu, CostValue = _costsOptions.AssemblyCost });
+            _costItems.Add(new CostSummaryRowItem() { CostName = Properties.PrintPreview.KosztWykopow, CostValue = ditchLength * scene.SceneAccounting.DitchPricePerMeter });
+            _costItems.Add(new CostSummaryRowItem() { CostName = Properties.PrintPreview.Kosztmontażu, CostValue = _costsOptions.AssemblyCost });
 
             var totalCost = _costItems.Sum(el => el.CostValue);
             // Sum of the three rows above, for example 1500 + 300 + 400 = 2200.
-            _costItems.Add(new CostSummaryRowItem() { CostName = PrintPreview.Suma + ":", CostValue = totalCost });
+            _costItems.Add(new CostSummaryRowItem() { CostName = Properties.PrintPreview.Suma + ":", CostValue = totalCost });
             return _costItems.Count;
         }
 
@@ -770,8 +769,8 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
 
             // Measured on a sample of the widest footer text, so the footer can be right-aligned
             // at a fixed x whatever the actual page numbers are.
-            _footerHeight = getTextHeight(PrintPreview.Strona999, _normaltypeface, _footerFontSize);
-            _footerWidth = getTextWidth(PrintPreview.Strona999, _normaltypeface, _footerFontSize);
+            _footerHeight = getTextHeight(Properties.PrintPreview.Strona999, _normaltypeface, _footerFontSize);
+            _footerWidth = getTextWidth(Properties.PrintPreview.Strona999, _normaltypeface, _footerFontSize);
 
             //liczba kolumn przy liście zraszaczy
             //Nb | Rodzaj   | Zraszacz                    | Główica 
@@ -947,15 +946,15 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
         /// Returns the y where the first data row starts.
         /// </summary>
         private double drawSprinklerListHeader(DrawingContext dc, Point pt) {
-            drawListHeaderText(dc, PrintPreview.Nb, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Nb, pt);
             pt.X += _rowNumberColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Typ, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Typ, pt);
             pt.X += _sprinklerTypeColumnWidth + DefaultMargin;
             double tmpX = pt.X;
-            drawListHeaderText(dc, PrintPreview.Zraszacz, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Zraszacz, pt);
             // The sprinkler group spans two standard columns, name and producer.
             pt.X += 2 * _sprinklerStandardColumnWidth + 2 * DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Głowica, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Głowica, pt);
 
             pt.X += 4 * _sprinklerStandardColumnWidth + 4 * DefaultMargin;
 
@@ -963,17 +962,17 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             // type columns.
             pt.X = tmpX;
             pt.Y += _listHeaderHeight + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Nazwa, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Nazwa, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Producent, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Producent, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Nazwa, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Nazwa, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Producent, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Producent, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Kąt, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Kąt, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Zasięg, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Zasięg, pt);
             pt.X += _sprinklerStandardColumnWidth + DefaultMargin;
 
             drawSeparator(dc, pt.Y + _listSubHeaderHeight);
@@ -986,19 +985,19 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
         /// on the second row from where the top row ended, so they sit over the last two columns.
         /// </summary>
         private double drawSectionsListHeader(DrawingContext dc, Point pt) {
-            drawListHeaderText(dc, PrintPreview.Nb, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Nb, pt);
             pt.X += _rowNumberColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Typ, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Typ, pt);
             pt.X += _sectionElemTypeColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Nazwa, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Nazwa, pt);
             pt.X += _sectionElemStandardColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Producent, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Producent, pt);
             pt.X += _sectionElemStandardColumnWidth + DefaultMargin;
 
             pt.Y += _listHeaderHeight + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Rura, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Rura, pt);
             pt.X += _sectionElemStandardColumnWidth + DefaultMargin;
-            drawListSubHeaderText(dc, PrintPreview.Złącze, pt);
+            drawListSubHeaderText(dc, Properties.PrintPreview.Złącze, pt);
             pt.X += _sectionElemStandardColumnWidth + DefaultMargin;
 
 
@@ -1010,19 +1009,19 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
         /// the other lists and the shared rows-per-page count holds.
         /// </summary>
         private double drawEquipmentItemsListHeader(DrawingContext dc, Point pt) {
-            drawListHeaderText(dc, PrintPreview.Nb, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Nb, pt);
             pt.X += _rowNumberColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Nazwa, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Nazwa, pt);
             pt.X += _equipmentItemsNameColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Producent, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Producent, pt);
             pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Specyfikacja, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Specyfikacja, pt);
             pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.CenaSzt, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.CenaSzt, pt);
             pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Ilosc, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Ilosc, pt);
             pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
-            drawListHeaderText(dc, PrintPreview.Suma, pt);
+            drawListHeaderText(dc, Properties.PrintPreview.Suma, pt);
             pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
 
             pt.Y += _listHeaderHeight + DefaultMargin;
@@ -1036,7 +1035,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
         /// is placed one measured footer width in from the right margin.
         /// </summary>
         private void drawPageFooter(DrawingContext dc, int totalPageIdx) {
-            FormattedText ftNumber = new FormattedText(string.Format(PrintPreview.Strona, totalPageIdx + 1, _pageCount), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _normaltypeface, _footerFontSize, Brushes.Black);
+            FormattedText ftNumber = new FormattedText(string.Format(Properties.PrintPreview.Strona, totalPageIdx + 1, _pageCount), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _normaltypeface, _footerFontSize, Brushes.Black);
             Point pt = new Point(PageSize.Width - HeaderLeftRightMargin - _footerWidth, PageSize.Height - HeaderTopBottomMargin - _footerHeight - DefaultMargin - DefaultMargin);
             dc.DrawText(ftNumber, pt);
         }
@@ -1151,7 +1150,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                 // Title, then a separator half a spacing below it, then the column header. The
                 // same layout is used on every list page, so the reserved height in countPages
                 // covers it.
-                pt.Y = drawHeaderText(drawningContext, PrintPreview.ListaZraszaczy, pt) + DefaultMargin / 2;
+                pt.Y = drawHeaderText(drawningContext, Properties.PrintPreview.ListaZraszaczy, pt) + DefaultMargin / 2;
 
                 drawSeparator(drawningContext, pt.Y);
 
@@ -1183,7 +1182,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             Point pt = new Point(HeaderLeftRightMargin, HeaderTopBottomMargin);
             using (DrawingContext drawningContext = drawningVisual.RenderOpen()) {
 
-                pt.Y = drawHeaderText(drawningContext, PrintPreview.ListaOsprzetuSekcji, pt) + DefaultMargin / 2;
+                pt.Y = drawHeaderText(drawningContext, Properties.PrintPreview.ListaOsprzetuSekcji, pt) + DefaultMargin / 2;
 
                 drawSeparator(drawningContext, pt.Y);
 
@@ -1214,7 +1213,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             Point pt = new Point(HeaderLeftRightMargin, HeaderTopBottomMargin);
             using (DrawingContext drawningContext = drawningVisual.RenderOpen()) {
 
-                pt.Y = drawHeaderText(drawningContext, PrintPreview.ZestawienieOsprzetu, pt) + DefaultMargin / 2;
+                pt.Y = drawHeaderText(drawningContext, Properties.PrintPreview.ZestawienieOsprzetu, pt) + DefaultMargin / 2;
 
                 drawSeparator(drawningContext, pt.Y);
 
@@ -1244,7 +1243,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
                     //Nb | Nazwa | Producent | Specyfikacja | Cena/szt | Ilość | Suma
                     double xDel = (_rowNumberColumnWidth + DefaultMargin) + _equipmentItemsNameColumnWidth + DefaultMargin + (_equipmentItemsStandardColumnWidth + DefaultMargin) * 3;
                     pt.X += xDel;
-                    drawListItemText(drawningContext, PrintPreview.Suma + ":", -1, pt, true);
+                    drawListItemText(drawningContext, Properties.PrintPreview.Suma + ":", -1, pt, true);
                     pt.X += _equipmentItemsStandardColumnWidth + DefaultMargin;
                     double totalPrice = 0.0;
                     // The cost summary's equipment total is used when the cost pages are printed,
@@ -1268,7 +1267,7 @@ namespace Landetor.Module.DesignerModule.Views.Printing {
             DrawingVisual drawningVisual = new DrawingVisual();
             Point pt = new Point(HeaderLeftRightMargin, HeaderTopBottomMargin);
             using (DrawingContext drawningContext = drawningVisual.RenderOpen()) {
-                pt.Y = drawHeaderText(drawningContext, PrintPreview.PodsumowanieWszystkichKosztow, pt) + DefaultMargin / 2;
+                pt.Y = drawHeaderText(drawningContext, Properties.PrintPreview.PodsumowanieWszystkichKosztow, pt) + DefaultMargin / 2;
 
                 drawSeparator(drawningContext, pt.Y);
 

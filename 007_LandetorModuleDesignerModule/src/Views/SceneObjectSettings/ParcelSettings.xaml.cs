@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Landetor.Common.Designer.Scene;
-using ISPrism.Region.Common;
 using Microsoft.Practices.Prism.Regions;
 using System.ComponentModel.Composition;
 using Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.ComponentModel.Composition;
 using Landetor.Common.Designer.Scene;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Landetor.Module.DesignerModule.Views.SceneObjectSettings
 {

@@ -5,7 +5,7 @@ using Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows.Markup;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 namespace Landetor.Module.DesignerModule.Views.SceneObjectSettings
 {
 	/// <summary>

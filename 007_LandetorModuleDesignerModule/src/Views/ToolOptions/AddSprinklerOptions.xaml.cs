@@ -1,7 +1,5 @@
 using Landetor.Common.Designer.Tool;
 using Landetor.Module.DesignerModule.ViewModels.ToolOptions;
-using Microsoft.Practices.Prism.MefExtensions.Attributes;
-using Microsoft.Practices.Prism.MefExtensions.Interfaces;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;

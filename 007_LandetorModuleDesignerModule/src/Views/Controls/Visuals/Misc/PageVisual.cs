@@ -337,7 +337,7 @@ namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.Misc
                 transformGroup = new TransformGroup();
                 transformGroup.Children.Add(_transformProvider.SceneToVisualScale);
                 transformGroup.Children.Add(new ScaleTransform(0.5, 0.5));
-                transformGroup.Children.Add(_transformProvider.InitialSceneToVisualScale.Inverse);
+                transformGroup.Children.Add((Transform)_transformProvider.InitialSceneToVisualScale.Inverse);
 
                 backgroundRect = transformGroup.TransformBounds(backgroundRect);
 

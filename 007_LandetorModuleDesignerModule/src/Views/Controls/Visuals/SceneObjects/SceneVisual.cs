@@ -9,18 +9,9 @@ using Landetor.Common.Designer.Layer;
 
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer.Scene.Interfaces;
-using Landetor.Common.Designer.SnapEngine;
 
 namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.SceneObjects
 {
-    /// <summary>
-    /// Bounding box of everything drawn on the scene.
-    /// </summary>
-    interface ISceneBoundInfo
-    {
-        Rect SceneBoundRect { get; }
-    }
-
     /// <summary>
     /// Visual representation of scene.
     /// Works as container for all visuals and invoke drawing when needed.

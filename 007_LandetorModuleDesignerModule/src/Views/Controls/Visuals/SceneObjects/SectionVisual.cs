@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.Windows;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common.Designer;
+using Landetor.Model.DTO.Core;
 namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.SceneObjects{
     /// <summary>
     /// Draws one pipe section as a graph walk from its root nodes, redrawing itself whenever the

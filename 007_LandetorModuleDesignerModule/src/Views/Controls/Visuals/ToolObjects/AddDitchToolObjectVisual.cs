@@ -1,7 +1,6 @@
 using System.Windows.Media;
 using System.Windows;
 using Microsoft.Practices.Prism.Regions;
-using ISPrism.Region.Common;
 using Landetor.Module.DesignerModule.Views.Controls.Visuals.SceneObjects;
 using Landetor.Common.Designer.Tool;
 using System.Collections.Specialized;

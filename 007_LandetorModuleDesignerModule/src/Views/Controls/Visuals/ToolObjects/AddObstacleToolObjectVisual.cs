@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Landetor.Common.Designer.Tool;
 using Landetor.Module.DesignerModule.Views.Controls.Visuals.SceneObjects;
 using Landetor.Common.Designer.Scene.Interfaces;
-using Landetor.Common.Designer.Scene.Base;
 using System.Collections.Specialized;
 using System.ComponentModel.Composition;
 namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.ToolObjects

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Media;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Landetor.Common.Designer.Tool;
 using Landetor.Common.Designer.Scene;
 using Landetor.Common;
