@@ -14,15 +14,17 @@ namespace Landetor.Common.Designer.Scene
     {
         #region ISprinklerConnectionSet Members
 
+        IList<Guid> _connectorsList;
+
         /// <summary>
         /// Private setter: the list is made once in the constructor and replaced only by
-        /// deserialization.
+        /// deserialization, which hands in a fixed-size array, so a List copy is kept.
         /// </summary>
         [DataMember]
         public IList<Guid> ConnectorsList
         {
-            get;
-            private set;
+            get { return _connectorsList; }
+            private set { _connectorsList = new List<Guid>(value); }
         }
 
         /// <summary>

@@ -29,13 +29,16 @@ namespace Landetor.Common.Designer.Scene
                 RaisePropertyChanged(() => Position);
             }
         }
+        /// <summary>
+        /// Keeps a List copy of what it is given: deserialization hands in a fixed-size array.
+        /// </summary>
         [DataMember]
         public IList<Guid> ValvesIds
         {
             get { return _valvesIds; }
             set
             {
-                _valvesIds = value;
+                _valvesIds = new List<Guid>(value);
                 RaisePropertyChanged(() => ValvesIds);
             }
         }

@@ -54,10 +54,9 @@ namespace Landetor.Module.DesignerModule.ViewModels.SceneObjectSettings
 					IValveBox valveBox = _scene.SelectedSceneObject as IValveBox;
 					if(valveBox != null && SelectedValve != null)
 					{
-						// A valve box keeps a single valve here: the list is cleared before the
-						// chosen id goes in.
-						valveBox.ValvesIds.Clear();
-						valveBox.ValvesIds.Add(SelectedValve.Id);
+						// A valve box keeps a single valve here: the list is replaced through the
+						// setter, whose notice refreshes the settings panel.
+						valveBox.ValvesIds = new System.Collections.Generic.List<System.Guid> { SelectedValve.Id };
 					}
 					return true;
 				});
