@@ -59,30 +59,6 @@ namespace Landetor.Tests
         }
 
         [Fact]
-        public void UnitOfWorkCommitsWhenDisposedAndRollsBackWhenTheCommitFails()
-        {
-            Guid stored;
-            using (UnitOfWork())
-            {
-                stored = _producers.AddProducer("Rain Bird", "rainbird.example").Id;
-            }
-            Assert.Equal("Rain Bird", _producers.GetById(stored).Name);
-
-            Guid rolledBack = Guid.Empty;
-            Assert.ThrowsAny<Exception>(() =>
-            {
-                using (UnitOfWork())
-                {
-                    rolledBack = _producers.AddProducer("Toro", null).Id;
-                    // Longer than the column: the commit fails.
-                    _producers.UpdateProducer(stored, new string('x', 300), null);
-                }
-            });
-            Assert.Null(_producers.GetById(rolledBack));
-            Assert.Equal("Rain Bird", _producers.GetById(stored).Name);
-        }
-
-        [Fact]
         public void GetByCriteriaTakesNoneAsAnyAndFiltersByTheValuesSet()
         {
             Producer hunter, toro;

@@ -47,8 +47,6 @@ namespace Landetor.Tests
         {
             Assert.Equal(new Size(29.7, 21.0), Utils.GetPageSizeForType(PageSize.A4, PageOrientation.Landscape));
             Assert.Equal(new Size(21.0, 29.7), Utils.GetPageSizeForType(PageSize.A4, PageOrientation.Portrait));
-            // The print settings write A0 when a size button is unchecked.
-            Assert.Equal(new Size(118.9, 84.1), Utils.GetPageSizeForType(PageSize.A0, PageOrientation.Landscape));
         }
 
         [Fact]

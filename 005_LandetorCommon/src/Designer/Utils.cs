@@ -149,7 +149,7 @@ namespace Landetor.Common.Designer
 
         /// <summary>
         /// Page sizes are in centimetres, given landscape first and swapped for other orientations.
-        /// A size other than A0, A3 or A4 gives a 0 by 0 size.
+        /// A size other than A3 or A4 gives a 0 by 0 size.
         /// </summary>
         public static Size GetPageSizeForType(PageSize pageSize, PageOrientation pageOrientation)
         {
@@ -161,10 +161,6 @@ namespace Landetor.Common.Designer
 
             switch (pageSize)
             {
-                case PageSize.A0:
-                    height = 84.1;
-                    width = 118.9;
-                    break;
                 case PageSize.A3:
                     height = 29.7;
                     width = 42.0;

@@ -1,6 +1,5 @@
 // Stand-in for GongSolutions.Wpf.DragDrop: the DragDrop attached properties, written for this project from its callers.
 using System;
-using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -17,8 +16,6 @@ namespace GongSolutions.Wpf.DragDrop
     public static class DragDrop
     {
         private const string DataFormat = "GongSolutions.Wpf.DragDrop";
-
-        private static readonly IDropTarget _defaultDropHandler = new DefaultDropHandler();
 
         // A drag is started from one place at a time, so the pending drag and the shown adorner
         // are kept here rather than per element.
@@ -58,8 +55,7 @@ namespace GongSolutions.Wpf.DragDrop
         }
 
         /// <summary>
-        /// The handler of drops on the target. Without one, a dragged item is moved from its list's
-        /// collection into the target's collection at the insert index.
+        /// The handler of drags over and drops on the target.
         /// </summary>
         public static readonly DependencyProperty DropHandlerProperty =
             DependencyProperty.RegisterAttached("DropHandler", typeof(IDropTarget), typeof(DragDrop));
@@ -127,7 +123,7 @@ namespace GongSolutions.Wpf.DragDrop
             }
 
             ItemsControl source = _dragSource;
-            DragPayload payload = new DragPayload(_dragItem, getCollection(source));
+            DragPayload payload = new DragPayload(_dragItem);
             _dragSource = null;
             _dragItem = null;
             // Blocks until the item is dropped or the drag is cancelled.
@@ -169,7 +165,7 @@ namespace GongSolutions.Wpf.DragDrop
         {
             UIElement target = (UIElement)sender;
             DropInfo dropInfo = createDropInfo(target, e);
-            getDropHandler(target).DragOver(dropInfo);
+            GetDropHandler(target).DragOver(dropInfo);
 
             // The adorner is made anew on every move, so it follows the insert index.
             removeAdorner();
@@ -194,17 +190,12 @@ namespace GongSolutions.Wpf.DragDrop
         {
             removeAdorner();
             UIElement target = (UIElement)sender;
-            getDropHandler(target).Drop(createDropInfo(target, e));
+            GetDropHandler(target).Drop(createDropInfo(target, e));
             e.Handled = true;
         }
 
-        private static IDropTarget getDropHandler(UIElement target)
-        {
-            return GetDropHandler(target) ?? _defaultDropHandler;
-        }
-
         /// <summary>
-        /// Describes the drag at the mouse: the dragged item, the target's collection and the index
+        /// Describes the drag at the mouse: the dragged item and the index
         /// before the item under the mouse, or after it when the mouse is on its second half (at the
         /// end when the mouse is on no item).
         /// </summary>
@@ -212,11 +203,9 @@ namespace GongSolutions.Wpf.DragDrop
         {
             DragPayload payload = e.Data.GetDataPresent(DataFormat) ? e.Data.GetData(DataFormat) as DragPayload : null;
             ItemsControl itemsControl = target as ItemsControl;
-            IEnumerable targetCollection = null;
             int insertIndex = 0;
             if (itemsControl != null)
             {
-                targetCollection = getCollection(itemsControl);
                 insertIndex = itemsControl.Items.Count;
                 FrameworkElement container = getContainer(itemsControl, e.OriginalSource) as FrameworkElement;
                 if (container != null)
@@ -230,8 +219,8 @@ namespace GongSolutions.Wpf.DragDrop
                 }
             }
             return payload != null
-                ? new DropInfo(payload.Item, payload.SourceCollection, targetCollection, insertIndex)
-                : new DropInfo(e.Data, null, targetCollection, insertIndex);
+                ? new DropInfo(payload.Item, insertIndex)
+                : new DropInfo(e.Data, insertIndex);
         }
 
         private static void removeAdorner()
@@ -258,11 +247,6 @@ namespace GongSolutions.Wpf.DragDrop
             return element == null ? null : ItemsControl.ContainerFromElement(itemsControl, element);
         }
 
-        private static IEnumerable getCollection(ItemsControl itemsControl)
-        {
-            return itemsControl.ItemsSource ?? itemsControl.Items;
-        }
-
         /// <summary>
         /// True when the container's panel lays items out from left to right.
         /// </summary>
@@ -273,19 +257,16 @@ namespace GongSolutions.Wpf.DragDrop
         }
 
         /// <summary>
-        /// What a drag started here carries: the item and the collection it was dragged from.
+        /// What a drag started here carries: the item.
         /// </summary>
         private class DragPayload
         {
-            public DragPayload(object item, IEnumerable sourceCollection)
+            public DragPayload(object item)
             {
                 Item = item;
-                SourceCollection = sourceCollection;
             }
 
             public object Item { get; private set; }
-
-            public IEnumerable SourceCollection { get; private set; }
         }
 
         #endregion

@@ -1,6 +1,5 @@
 // Stand-in for GongSolutions.Wpf.DragDrop: DropInfo, written for this project from its callers.
 using System;
-using System.Collections;
 using System.Windows;
 
 namespace GongSolutions.Wpf.DragDrop
@@ -12,11 +11,9 @@ namespace GongSolutions.Wpf.DragDrop
     /// </summary>
     public class DropInfo
     {
-        internal DropInfo(object data, IEnumerable sourceCollection, IEnumerable targetCollection, int insertIndex)
+        internal DropInfo(object data, int insertIndex)
         {
             Data = data;
-            SourceCollection = sourceCollection;
-            TargetCollection = targetCollection;
             InsertIndex = insertIndex;
             Effects = DragDropEffects.None;
         }
@@ -36,18 +33,8 @@ namespace GongSolutions.Wpf.DragDrop
         public Type DropTargetAdorner { get; set; }
 
         /// <summary>
-        /// The index in <see cref="TargetCollection"/> at which the data would be inserted.
+        /// The index in the target's items at which the data would be inserted.
         /// </summary>
         public int InsertIndex { get; private set; }
-
-        /// <summary>
-        /// The target ItemsControl's ItemsSource (its Items when it has none).
-        /// </summary>
-        public IEnumerable TargetCollection { get; private set; }
-
-        /// <summary>
-        /// The collection the item was dragged from, for the default handler.
-        /// </summary>
-        internal IEnumerable SourceCollection { get; private set; }
     }
 }

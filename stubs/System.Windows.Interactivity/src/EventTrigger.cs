@@ -6,8 +6,8 @@ namespace System.Windows.Interactivity
     /// <summary>
     /// Invokes its actions, with the event's args as parameter, when the source raises the event
     /// named EventName (default "Loaded"). The source is SourceObject when that property is set (a
-    /// binding counts, even while its value is null), else the element named SourceName, else the
-    /// associated object. Changing any of these moves the handler.
+    /// binding counts, even while its value is null), else the associated object. Changing either
+    /// of these moves the handler.
     /// </summary>
     public class EventTrigger : TriggerBase
     {
@@ -17,24 +17,12 @@ namespace System.Windows.Interactivity
         public static readonly DependencyProperty SourceObjectProperty = DependencyProperty.Register(
             "SourceObject", typeof(object), typeof(EventTrigger), new PropertyMetadata(null, onSourceChanged));
 
-        public static readonly DependencyProperty SourceNameProperty = DependencyProperty.Register(
-            "SourceName", typeof(string), typeof(EventTrigger), new PropertyMetadata(null, onSourceChanged));
-
         private static readonly MethodInfo OnEventMethod =
             typeof(EventTrigger).GetMethod("onEvent", BindingFlags.Instance | BindingFlags.NonPublic);
 
         private object _source;
         private EventInfo _event;
         private Delegate _handler;
-
-        public EventTrigger()
-        {
-        }
-
-        public EventTrigger(string eventName)
-        {
-            EventName = eventName;
-        }
 
         public string EventName
         {
@@ -46,12 +34,6 @@ namespace System.Windows.Interactivity
         {
             get { return GetValue(SourceObjectProperty); }
             set { SetValue(SourceObjectProperty, value); }
-        }
-
-        public string SourceName
-        {
-            get { return (string)GetValue(SourceNameProperty); }
-            set { SetValue(SourceNameProperty, value); }
         }
 
         /// <summary>
@@ -71,22 +53,6 @@ namespace System.Windows.Interactivity
         {
             base.OnAttached();
             hookSource();
-
-            // A named source later in the XAML than the trigger exists only once the element is loaded.
-            FrameworkElement element = AssociatedObject as FrameworkElement;
-            if (_source == null && !string.IsNullOrEmpty(SourceName) && element != null)
-            {
-                RoutedEventHandler loaded = null;
-                loaded = (sender, args) =>
-                {
-                    element.Loaded -= loaded;
-                    if (AssociatedObject == element)
-                    {
-                        hookSource();
-                    }
-                };
-                element.Loaded += loaded;
-            }
         }
 
         protected override void OnDetaching()
@@ -117,10 +83,6 @@ namespace System.Windows.Interactivity
             if (ReadLocalValue(SourceObjectProperty) != DependencyProperty.UnsetValue)
             {
                 source = SourceObject;
-            }
-            else if (!string.IsNullOrEmpty(SourceName))
-            {
-                source = NameScopeHelper.FindName(AssociatedObject, SourceName);
             }
             else
             {

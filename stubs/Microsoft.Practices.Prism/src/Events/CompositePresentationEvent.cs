@@ -25,10 +25,5 @@ namespace Microsoft.Practices.Prism.Events
                 ((Action<TPayload>)subscriber)(payload);
             }
         }
-
-        public virtual void Unsubscribe(Action<TPayload> subscriber)
-        {
-            InternalUnsubscribe(subscriber);
-        }
     }
 }

@@ -24,8 +24,8 @@ namespace Microsoft.Practices.Prism.Events
         }
 
         /// <summary>
-        /// The subscribers as they stand now, so that a subscriber may subscribe or unsubscribe while
-        /// it is being called.
+        /// The subscribers as they stand now, so that a subscriber may subscribe while it is being
+        /// called.
         /// </summary>
         protected Delegate[] GetSubscribers()
         {
@@ -37,30 +37,6 @@ namespace Microsoft.Practices.Prism.Events
                     subscribers[i] = _subscriptions[i].Value;
                 }
                 return subscribers;
-            }
-        }
-
-        protected void InternalUnsubscribe(Delegate subscriber)
-        {
-            lock (_subscriptions)
-            {
-                _subscriptions.RemoveAll(s => Equals(s.Value, subscriber));
-            }
-        }
-
-        public virtual void Unsubscribe(SubscriptionToken token)
-        {
-            lock (_subscriptions)
-            {
-                _subscriptions.RemoveAll(s => s.Key == token);
-            }
-        }
-
-        public virtual bool Contains(SubscriptionToken token)
-        {
-            lock (_subscriptions)
-            {
-                return _subscriptions.Exists(s => s.Key == token);
             }
         }
     }

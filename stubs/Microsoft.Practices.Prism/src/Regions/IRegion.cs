@@ -24,8 +24,6 @@ namespace Microsoft.Practices.Prism.Regions
 
         void Deactivate(object view);
 
-        void Remove(object view);
-
         void RequestNavigate(Uri target, Action<NavigationResult> navigationCallback);
     }
 }

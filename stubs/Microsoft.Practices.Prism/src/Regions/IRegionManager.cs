@@ -8,7 +8,5 @@ namespace Microsoft.Practices.Prism.Regions
     public interface IRegionManager
     {
         IRegionCollection Regions { get; }
-
-        IRegionManager CreateRegionManager();
     }
 }

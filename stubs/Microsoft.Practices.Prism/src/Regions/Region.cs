@@ -90,16 +90,6 @@ namespace Microsoft.Practices.Prism.Regions
             _activeViews.Remove(view);
         }
 
-        public void Remove(object view)
-        {
-            Deactivate(view);
-            _views.Remove(view);
-            foreach (string name in _namedViews.Where(n => n.Value == view).Select(n => n.Key).ToList())
-            {
-                _namedViews.Remove(name);
-            }
-        }
-
         /// <summary>
         /// Shows the view named by the target: a view of the region added under that name or whose
         /// type has that name is reused if it (or else its DataContext) accepts the navigation

@@ -26,7 +26,7 @@ namespace Microsoft.Practices.Prism.Regions
                 IRegion region = find(regionName);
                 if (region == null)
                 {
-                    throw new KeyNotFoundException(string.Format("The region manager does not contain the {0} region.", regionName));
+                    throw new KeyNotFoundException(string.Format("No region is named {0}.", regionName));
                 }
                 return region;
             }

@@ -40,11 +40,6 @@ namespace Microsoft.Practices.Prism.Regions
             get { return _regions; }
         }
 
-        public IRegionManager CreateRegionManager()
-        {
-            return new RegionManager();
-        }
-
         public static void SetRegionName(DependencyObject regionTarget, string regionName)
         {
             regionTarget.SetValue(RegionNameProperty, regionName);

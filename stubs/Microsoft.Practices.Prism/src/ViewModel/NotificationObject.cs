@@ -25,14 +25,6 @@ namespace Microsoft.Practices.Prism.ViewModel
             }
         }
 
-        protected void RaisePropertyChanged(params string[] propertyNames)
-        {
-            foreach (string name in propertyNames)
-            {
-                RaisePropertyChanged(name);
-            }
-        }
-
         /// <summary>
         /// Raises PropertyChanged for the property named by an expression such as <c>() => Name</c>.
         /// </summary>
