@@ -57,16 +57,20 @@ namespace Landetor.Business.Core.Placing.Objects
         public DripperGridState Clone()
         {
             DripperGridState copy = new DripperGridState();
+            copy._withNeighbours = new Stack<stateNode>();
             copy._dimU = this._dimU;
             copy._dimV = this._dimV;
             copy.LastCheckedNode = this.LastCheckedNode;
             copy.Stats = this.Stats.Clone();
             copy._curLineDir = this._curLineDir;
-            foreach (var node in this._checkedNodes)
+            copy._checkedNodes = (stateNode[])this._checkedNodes.Clone();
+            for (int i = 0; i < copy._checkedNodes.Length; ++i)
             {
-                // Array.Clone copies the stateNode structs, but each struct's Checked array is
-                // shared with this instance.
-                copy._checkedNodes = (stateNode[])this._checkedNodes.Clone();
+                // Each stateNode gets its own copy of its Checked array.
+                if (copy._checkedNodes[i].Checked != null)
+                {
+                    copy._checkedNodes[i] = copy._checkedNodes[i].Clone();
+                }
             }
 
             return copy;
