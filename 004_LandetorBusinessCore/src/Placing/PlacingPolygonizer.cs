@@ -53,7 +53,7 @@ namespace Landetor.Business.Core.Placing
                 var intersection = new Vector2();
                 foreach (var segment in _boundsSegments)
                 {
-                    if(sprSegment.Intersection(segment, ref intersection))
+                    if(sprSegment.Intersection(segment, out intersection))
                     {
                         // A second crossing closes the arc opened by the first; an odd crossing
                         // left over at the end is never paired.

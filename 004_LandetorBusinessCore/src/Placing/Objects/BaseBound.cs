@@ -302,7 +302,7 @@ namespace Landetor.Business.Core.Placing.Objects
             {
                 var edge = curJoint.OutgoingEdge;
                 Vector2 intersection = Vector2.Invalid;
-                if (edge.Segment.Intersection(s, ref intersection))
+                if (edge.Segment.Intersection(s, out intersection))
                 {
                     curRes.Add(intersection);
                 }
@@ -334,7 +334,7 @@ namespace Landetor.Business.Core.Placing.Objects
                 var edge = curJoint.OutgoingEdge;
                 var edgeSeg = edge.Segment;
                 Vector2 intersection = Vector2.Invalid;
-                if (edgeSeg.Intersection(s, ref intersection))
+                if (edgeSeg.Intersection(s, out intersection))
                 {
                     curRes.Add(new Pair<Edge, Vector2>(edge, intersection));
                 }
