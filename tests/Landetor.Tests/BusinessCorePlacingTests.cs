@@ -81,6 +81,12 @@ namespace Landetor.Tests
 
             AssertPlacedFromCatalogue(result, sprinkler, args, 10, 6);
             Assert.Contains(result.Placings, pl => StrictlyInside(pl.Position, 0, 0, 10, 6));
+            // A head placed inside keeps the tightest allowed spacing from every head on the outline.
+            var outline = result.Placings.Where(pl => !StrictlyInside(pl.Position, 0, 0, 10, 6)).ToList();
+            foreach (var inner in result.Placings.Except(outline))
+            {
+                Assert.All(outline, pl => Assert.True((inner.Position - pl.Position).Length >= inner.Radius + args.MinDistanceFactor * pl.Radius - 1e-6));
+            }
         }
 
         [Fact]

@@ -492,7 +492,7 @@ namespace Landetor.Business.Core.Placing {
                         double maxRad = -1.0;
                         pointInfo maxEl = new pointInfo();
                         for (int i = 0; i < candidates.Count; i++) {
-                            if (candidates[i].RadiusFound > maxRad) {
+                            if (maxRad < 0 || candidates[i].RadiusFound < maxRad) {
                                 maxRad = candidates[i].RadiusFound;
                                 maxEl = candidates[i];
                             }
