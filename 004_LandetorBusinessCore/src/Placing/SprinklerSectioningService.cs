@@ -1846,14 +1846,14 @@ namespace Landetor.Business.Core.Placing
             closestSection = closestSectionOnEdge;
             closestFixSprinkler = closestFixSprinklerOnEdge;
 
-            if (closestDist < 0 || innerEdgeDist < closestDist) {
+            if (innerEdgeDist >= 0 && (closestDist < 0 || innerEdgeDist < closestDist)) {
                 closestDist = innerEdgeDist;
                 closestSprinkler = closestSprinklerOnInnerEdge;
                 closestSection = closestSectionOnInnerEdge;
                 closestFixSprinkler = closestFixSprinklerOnInnerEdge;
             }
 
-            if (closestDist < 0 || notOnEdgeDist < closestDist) {
+            if (notOnEdgeDist >= 0 && (closestDist < 0 || notOnEdgeDist < closestDist)) {
                 closestDist = notOnEdgeDist;
                 closestSprinkler = closestSprinklerOnNotOnEdge;
                 closestSection = closestSectionOnNotOnEdge;
