@@ -43,6 +43,20 @@ namespace Landetor.Tests
         }
 
         [Fact]
+        public void AShortArcIsFlattenedToItsEndPointsAndTheCentre()
+        {
+            // A 10 degree arc of radius 1 is shorter than one step of the 0.5 tolerance that a
+            // sprinkler's usable area is flattened with.
+            var points = new List<Point>();
+            double end = 10 * Math.PI / 180;
+
+            Utils.FlattenArc(points, new Point(1, 0), new Point(Math.Cos(end), Math.Sin(end)), new Point(0, 0), 1, false, false, 0.5);
+
+            Assert.Equal(3, points.Count);
+            Assert.All(points, p => Assert.False(double.IsNaN(p.X) || double.IsNaN(p.Y)));
+        }
+
+        [Fact]
         public void PageSizeIsLandscapeFirstAndSwappedForPortrait()
         {
             Assert.Equal(new Size(29.7, 21.0), Utils.GetPageSizeForType(PageSize.A4, PageOrientation.Landscape));

@@ -223,8 +223,8 @@ namespace Landetor.Common.Designer
                     toAng += 2.0 * System.Math.PI;
 
             // The number of points grows with the diameter and the swept fraction of a full turn,
-            // divided by tolerance. If this is 0, line 417 divides 0 by 0.
-            int pointsNum = (int)(4.0 * (radiusY + radiusY) * System.Math.Abs(toAng - fromAng) / (2.0 * System.Math.PI) / tolerance);
+            // divided by tolerance, and is at least 1 so the arc end points are always emitted.
+            int pointsNum = System.Math.Max(1, (int)(4.0 * (radiusY + radiusY) * System.Math.Abs(toAng - fromAng) / (2.0 * System.Math.PI) / tolerance));
 
             for (int iPoint = 0; iPoint <= pointsNum; iPoint++)
             {
