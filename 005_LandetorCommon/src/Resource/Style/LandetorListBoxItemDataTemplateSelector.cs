@@ -13,7 +13,8 @@ namespace Landetor.Common.Resource.Style
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            return SelectedTemplate;
+            var listBoxItem = ItemsControl.ContainerFromElement(null, container) as ListBoxItem;
+            return listBoxItem != null && listBoxItem.IsSelected ? SelectedTemplate : NormalTemplate;
         }
     }
 }
