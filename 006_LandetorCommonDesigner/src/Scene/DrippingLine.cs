@@ -111,6 +111,10 @@ namespace Landetor.Common.Designer.Scene
         {
             // Every variant is shifted, not only the current one, so switching routes after a move
             // keeps them aligned.
+            if (!_variants.Exists(v => ReferenceEquals(v, _points)))
+            {
+                base.AddOffset(offset, scene);
+            }
             foreach (var variant in _variants)
             {
                 // Change notifications are held back while points are rewritten so listeners are
@@ -130,6 +134,10 @@ namespace Landetor.Common.Designer.Scene
         /// </summary>
         public override void Rotate(System.Windows.Media.RotateTransform transform)
         {
+            if (!_variants.Exists(v => ReferenceEquals(v, _points)))
+            {
+                base.Rotate(transform);
+            }
             foreach (var variant in _variants)
             {
                 using (new CollectionChangedSuppressor<Point>(variant))
