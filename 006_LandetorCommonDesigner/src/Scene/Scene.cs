@@ -724,6 +724,7 @@ namespace Landetor.Common.Designer.Scene
                 SceneAccounting = loadedScene.SceneAccounting;
                 ScenePrintSetup = loadedScene.ScenePrintSetup;
                 SceneSetup = loadedScene.SceneSetup;
+                ExtensionData = loadedScene.ExtensionData;
                 
                 // A collection missing from the file is left as the current instance, emptied,
                 // rather than set to null. This keeps every collection of this scene non-null
