@@ -532,7 +532,7 @@ namespace Landetor.Common.Designer.Scene
             // survive an angle change; only a zero vector defaults to straight along +Y.
             if (_createVector1.Length == 0.0)
             {
-                _createVector1 = new Vector(0.0, _radius);
+                _createVector1 = new Vector(0.0, 1.0);
                 _createVector1.Normalize();
             }
 
