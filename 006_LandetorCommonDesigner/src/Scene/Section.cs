@@ -508,7 +508,7 @@ namespace Landetor.Common.Designer.Scene
 
         /// <summary>
         /// Removes root nodes that are already reachable from another root. A root connected to a
-        /// Compressor root is always dropped, including another Compressor. Otherwise, of two
+        /// kept Compressor root is always dropped, including a later Compressor. Otherwise, of two
         /// connected roots the later non-compressor one is dropped.
         /// </summary>
         public void FixRootNodes()
@@ -519,7 +519,7 @@ namespace Landetor.Common.Designer.Scene
             {
                 var root1 = _rootNodes[i];
 
-                if (root1.SectionNodeType == SectionNodeType.Compressor)
+                if (root1.SectionNodeType == SectionNodeType.Compressor && !badRootNodes.Contains(i))
                 {
 
                     for (int j = 0; j < _rootNodes.Count; j++)
