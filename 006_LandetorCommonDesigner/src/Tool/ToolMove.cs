@@ -68,7 +68,7 @@ namespace Landetor.Common.Designer.Tool
         private void prepareTool(IScene scene, IDesignerMouseEventArgs args, toolMode toolMode)
         {
             _toolMode = toolMode;
-            _startPoint = args.Position;
+            _startPoint = toolMode == toolMode.Rotate ? args.UnsnappedPosition : args.Position;
             _toolStarted = false;
             _moveToolObject.Indicator = MoveToolObjectIndicator.None;
             scene.DesignerToolObject = _moveToolObject;
