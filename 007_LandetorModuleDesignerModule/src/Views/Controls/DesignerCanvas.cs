@@ -79,6 +79,8 @@ namespace Landetor.Module.DesignerModule.Views.Controls
         private IDesignerTransformProvider _transformProvider = null;
         // we need to store visuals in an array as iteration through HitTest is very slow
         private List<Visual> _visuals = new List<Visual>();
+        // handlers subscribed to each collection property, kept so they can be unsubscribed
+        private Dictionary<DependencyProperty, NotifyCollectionChangedEventHandler> _collectionHandlers = new Dictionary<DependencyProperty, NotifyCollectionChangedEventHandler>();
         /// <summary>
         /// Loaded can fire again each time the control re-enters the visual tree. This flag keeps
         /// the parent handlers from being subscribed more than once.
@@ -195,9 +197,11 @@ namespace Landetor.Module.DesignerModule.Views.Controls
 
         private void refreshSceneSize()
         {
-            // Parent is used as a ScrollViewer without a null check below, so this canvas must be
-            // hosted directly in a ScrollViewer.
+            // Parent is used as a ScrollViewer, so this canvas must be hosted directly in a
+            // ScrollViewer. Before it is attached, nothing is sized; Loaded refreshes it later.
             ScrollViewer sv = Parent as ScrollViewer;
+            if (sv == null)
+                return;
 
             // new Rect() is a zero-size rect at the origin, not Rect.Empty. Every union therefore
             // also contains the scene origin (0,0).
@@ -322,8 +326,12 @@ namespace Landetor.Module.DesignerModule.Views.Controls
                 return;
 
             ObservableCollection<ElemType> oldElems = args.OldValue as ObservableCollection<ElemType>;
-            if (oldElems != null)
-                oldElems.CollectionChanged -= new NotifyCollectionChangedEventHandler((src, collArgs) => createVisualsAction(canvas, src as ObservableCollection<ElemType>));
+            NotifyCollectionChangedEventHandler oldHandler;
+            if (oldElems != null && canvas._collectionHandlers.TryGetValue(args.Property, out oldHandler))
+            {
+                oldElems.CollectionChanged -= oldHandler;
+                canvas._collectionHandlers.Remove(args.Property);
+            }
 
             ObservableCollection<ElemType> newElems = args.NewValue as ObservableCollection<ElemType>;
 
@@ -332,7 +340,11 @@ namespace Landetor.Module.DesignerModule.Views.Controls
             createVisualsAction(canvas, newElems);
 
             if (newElems != null)
-                newElems.CollectionChanged += new NotifyCollectionChangedEventHandler((src, collArgs) => createVisualsAction(canvas, src as ObservableCollection<ElemType>));
+            {
+                NotifyCollectionChangedEventHandler newHandler = new NotifyCollectionChangedEventHandler((src, collArgs) => createVisualsAction(canvas, src as ObservableCollection<ElemType>));
+                canvas._collectionHandlers[args.Property] = newHandler;
+                newElems.CollectionChanged += newHandler;
+            }
         }
 
         private void removeSceneObjectVisuals(Type typeOfSceneObject)
