@@ -95,6 +95,10 @@ namespace Landetor.Module.DesignerModule.Views.Controls.Visuals
                 // Grid spacing in visual units, e.g. a 10 unit grid at a scale of 2 becomes 20
                 // pixels apart. A zero or negative result would keep the loops below from ending.
                 double sceneGridSize = _transformProvider.SceneToVisual(_gridSize);
+                if (!(sceneGridSize > 0))
+                {
+                    return;
+                }
 
                 Vector gridVisualHeight = new Vector(0, _containerRect.Bottom);
                 Vector gridVisualWidth = new Vector(_containerRect.Right, 0);
