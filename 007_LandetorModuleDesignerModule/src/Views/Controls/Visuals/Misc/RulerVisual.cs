@@ -287,6 +287,9 @@ namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.Misc
             // rectangles.
             if (_containerRect.Width <= _rulerHeight || _containerRect.Height <= _rulerHeight)
                 return;
+            // A grid size that is not positive gives no tick spacing, so the last drawing is kept.
+            if (!(_gridSize > 0d))
+                return;
             
             // paint on DrawingVisual surface for ruler
             using (DrawingContext dc = RenderOpen())
