@@ -42,6 +42,11 @@ namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.Misc
                     // Draws the frame at once instead of waiting for the next shape change.
                     sourceVisualChanged(null, EventArgs.Empty);
                 }
+                else
+                {
+                    // Empties the drawing so no frame or handles stay on screen.
+                    RenderOpen().Close();
+                }
             }
         }
 
