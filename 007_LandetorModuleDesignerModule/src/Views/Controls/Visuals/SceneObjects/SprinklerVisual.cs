@@ -130,9 +130,9 @@ namespace Landetor.Module.DesignerModule.Views.Controls.Visuals.SceneObjects
             // create text rectangle
             Rect textRect = new Rect(center, new Size(text.Width, text.Height));
             // Labels start at the centre and would run past the scene's right edge; they are
-            // shifted left by the overflow. With an empty sceneRect, Right is negative infinity,
-            // so no shift happens.
-            if (textRect.Right > _sceneRect.Right)
+            // shifted left by the overflow. An empty sceneRect, whose Right is negative infinity,
+            // shifts nothing.
+            if (!_sceneRect.IsEmpty && textRect.Right > _sceneRect.Right)
             {
                 textRect.Offset(-(textRect.Right - _sceneRect.Right), 0);
             }
