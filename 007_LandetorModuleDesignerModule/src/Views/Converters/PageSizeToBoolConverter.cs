@@ -30,7 +30,7 @@ namespace Landetor.Module.DesignerModule.Views.Converters
 			}
 			else
 			{
-				return PageSize.A0;
+				return Binding.DoNothing;
 			}
 
 		}
