@@ -23,8 +23,8 @@ namespace Landetor.Module.GeneratorModule.Views.Controls.Converters
             var val = (bool)value;
             var cp = (SprinklerConnectorSetType)Enum.Parse(typeof(SprinklerConnectorSetType), (string)parameter);
 
-            // Unchecking writes Default, so the last toggle cleared resets the value to Default.
-            return val ? cp : SprinklerConnectorSetType.Default;
+            // Unchecking writes nothing, so the toggle newly checked keeps its value.
+            return val ? (object)cp : Binding.DoNothing;
         }
     }
 }
