@@ -80,6 +80,10 @@ namespace Landetor.Exchange.WebServices
             List<Appointment> appointments = new List<Appointment>();
             foreach (FindItemResponseMessageType message in response.ResponseMessages.Items)
             {
+                if (message.ResponseClass == ResponseClassType.Error)
+                {
+                    throw new InvalidOperationException(message.MessageText);
+                }
                 // RootFolder is null or empty when nothing falls in the range; those messages add
                 // nothing, so an empty range yields an empty list.
                 if (message.RootFolder != null && message.RootFolder.TotalItemsInView > 0)
@@ -157,8 +161,16 @@ namespace Landetor.Exchange.WebServices
                 };
                 ExchangeServiceBinding binding = GetService(appointmentRequest.Credential, appointmentRequest.ServiceUrl);
                 CreateItemResponseType response = binding.CreateItem(createRequest);
-                // Success is reported once CreateItem returns; the per-item response messages are
-                // not read.
+                // An error in any per-item response message is reported as a failed result.
+                foreach (ResponseMessageType message in response.ResponseMessages.Items)
+                {
+                    if (message.ResponseClass == ResponseClassType.Error)
+                    {
+                        result.Success = false;
+                        result.Message = message.MessageText;
+                        return result;
+                    }
+                }
                 result.Success = true;
                 result.Message = "The appointment has been booked.";
             }
@@ -203,6 +215,15 @@ namespace Landetor.Exchange.WebServices
 
                 ExchangeServiceBinding binding = GetService(appointmentRequest.Credential, appointmentRequest.ServiceUrl);
                 CreateItemResponseType response = binding.CreateItem(request);
+                foreach (ResponseMessageType message in response.ResponseMessages.Items)
+                {
+                    if (message.ResponseClass == ResponseClassType.Error)
+                    {
+                        result.Success = false;
+                        result.Message = message.MessageText;
+                        return result;
+                    }
+                }
 
                 result.Success = true;
                 result.Message = string.Format("The appointment request for {0} has been sent to the booking agent ({1}).", 
