@@ -77,6 +77,7 @@ namespace Landetor.ProviderPackager
                 // Any failure, including in directory creation or zipping, ends up here and is
                 // logged as its message only.
                 LogMessage(e.Message);
+                Environment.ExitCode = 1;
             }
             finally
             {

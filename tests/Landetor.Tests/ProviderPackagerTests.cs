@@ -67,6 +67,26 @@ namespace Landetor.Tests
         }
 
         [Fact]
+        public void AFailedPackagingEndsWithExitCodeOne()
+        {
+            // The package directory is a file, so it cannot be created.
+            string source = Path.Combine(_root, "src");
+            Directory.CreateDirectory(source);
+            string notADir = Path.Combine(_root, "file");
+            File.WriteAllText(notADir, "x");
+            try
+            {
+                RunMain(source, "pkg.zip", notADir);
+
+                Assert.Equal(1, Environment.ExitCode);
+            }
+            finally
+            {
+                Environment.ExitCode = 0;
+            }
+        }
+
+        [Fact]
         public void WrongArgumentCountIsLoggedWithEachArgument()
         {
             RunMain("one", "two");
