@@ -22,8 +22,7 @@ namespace Landetor.Module.DesignerModule.Views.Converters
         }
 
         /// <summary>
-        /// Unchecking yields default(PageOrientation), so the source only ends up on a non-default
-        /// value when a checked toggle reports it.
+        /// Unchecking writes nothing, so the toggle newly checked keeps its value.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -32,7 +31,7 @@ namespace Landetor.Module.DesignerModule.Views.Converters
             if (boolVal)
                 return orientation;
             else
-                return default(PageOrientation);
+                return Binding.DoNothing;
         }
 
         #endregion
