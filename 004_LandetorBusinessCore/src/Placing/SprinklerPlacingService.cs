@@ -489,16 +489,16 @@ namespace Landetor.Business.Core.Placing {
                                 }
                             }
                         }
-                        double maxRad = -1.0;
-                        pointInfo maxEl = new pointInfo();
+                        double minRad = -1.0;
+                        pointInfo minEl = new pointInfo();
                         for (int i = 0; i < candidates.Count; i++) {
-                            if (maxRad < 0 || candidates[i].RadiusFound < maxRad) {
-                                maxRad = candidates[i].RadiusFound;
-                                maxEl = candidates[i];
+                            if (minRad < 0 || candidates[i].RadiusFound < minRad) {
+                                minRad = candidates[i].RadiusFound;
+                                minEl = candidates[i];
                             }
                         }
-                        if (maxRad > 0) {
-                            pts.Add(maxEl);
+                        if (minRad > 0) {
+                            pts.Add(minEl);
                         }
                         yCoord = yCoord + delta;
                     }
