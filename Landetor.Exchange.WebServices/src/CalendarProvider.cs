@@ -162,14 +162,12 @@ namespace Landetor.Exchange.WebServices
                 ExchangeServiceBinding binding = GetService(appointmentRequest.Credential, appointmentRequest.ServiceUrl);
                 CreateItemResponseType response = binding.CreateItem(createRequest);
                 // An error in any per-item response message is reported as a failed result.
-                foreach (ResponseMessageType message in response.ResponseMessages.Items)
+                ResponseMessageType itemError = GetItemError(response);
+                if (itemError != null)
                 {
-                    if (message.ResponseClass == ResponseClassType.Error)
-                    {
-                        result.Success = false;
-                        result.Message = message.MessageText;
-                        return result;
-                    }
+                    result.Success = false;
+                    result.Message = itemError.MessageText;
+                    return result;
                 }
                 result.Success = true;
                 result.Message = "The appointment has been booked.";
@@ -215,14 +213,12 @@ namespace Landetor.Exchange.WebServices
 
                 ExchangeServiceBinding binding = GetService(appointmentRequest.Credential, appointmentRequest.ServiceUrl);
                 CreateItemResponseType response = binding.CreateItem(request);
-                foreach (ResponseMessageType message in response.ResponseMessages.Items)
+                ResponseMessageType itemError = GetItemError(response);
+                if (itemError != null)
                 {
-                    if (message.ResponseClass == ResponseClassType.Error)
-                    {
-                        result.Success = false;
-                        result.Message = message.MessageText;
-                        return result;
-                    }
+                    result.Success = false;
+                    result.Message = itemError.MessageText;
+                    return result;
                 }
 
                 result.Success = true;
@@ -235,6 +231,21 @@ namespace Landetor.Exchange.WebServices
                 result.Message = ex.Message;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The first per-item error message in the response, or null when every item succeeded.
+        /// </summary>
+        private static ResponseMessageType GetItemError(CreateItemResponseType response)
+        {
+            foreach (ResponseMessageType message in response.ResponseMessages.Items)
+            {
+                if (message.ResponseClass == ResponseClassType.Error)
+                {
+                    return message;
+                }
+            }
+            return null;
         }
 
         /// <summary>
