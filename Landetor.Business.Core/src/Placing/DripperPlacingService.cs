@@ -221,6 +221,12 @@ namespace Landetor.Business.Core.Placing
 				}
 			}
 			
+			// A bed too small to hold a grid point has nothing to place.
+			if (grid.Nodes.Count == 0)
+			{
+				return new List<DripperPlacingResult>();
+			}
+
 			// do the sectioning
 			DripperGridNode currentNode = grid.Nodes[0];
 			DripperGridState bestState = new DripperGridState(maxGridU, maxGridV);
@@ -312,15 +318,24 @@ namespace Landetor.Business.Core.Placing
 		}
 
 		/// <summary>
-		/// Runs the placing on the thread pool. An exception thrown inside the work item is not
-		/// passed to asyncResult.
+		/// Runs the placing on the thread pool. An exception thrown inside the work item, a cancel
+		/// included, is passed to asyncResult and rethrown by EndExecuteGridPlacing.
 		/// </summary>
 		public IAsyncResult BeginExecuteGridPlacing(DripperBound bound, DripperPlacingArgs args, Action<DripperPlacingResult> updateCallback, AsyncCallback finishedCallback, object userState)
 		{
 			AsyncResult<IList<DripperPlacingResult>> asyncResult = new AsyncResult<IList<DripperPlacingResult>>(finishedCallback, userState);
 			ThreadPool.QueueUserWorkItem((o) => 
 				{
-					IList<DripperPlacingResult> results = ExecuteGridPlacing(bound, args, updateCallback);
+					IList<DripperPlacingResult> results;
+					try
+					{
+						results = ExecuteGridPlacing(bound, args, updateCallback);
+					}
+					catch (Exception ex)
+					{
+						asyncResult.SetComplete(ex, false);
+						return;
+					}
 
 					asyncResult.SetComplete(results, false);
 				});

@@ -61,6 +61,19 @@ namespace Landetor.Common.Async
         }
 
         /// <summary>
+        /// Stores the exception the work ended with, to be rethrown by End, and then calls the
+        /// callback.
+        /// </summary>
+        public void SetComplete(Exception exception, bool completedSynchronously)
+        {
+            _completedSynchronously = completedSynchronously;
+            _completion.SetException(exception);
+
+            if (_callback != null)
+                _callback(this);
+        }
+
+        /// <summary>
         /// Waits for the work to end and casts <paramref name="asyncResult"/> back, so a result
         /// of another type throws InvalidCastException; a stored exception is rethrown.
         /// </summary>
