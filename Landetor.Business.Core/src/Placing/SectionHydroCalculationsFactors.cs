@@ -238,8 +238,6 @@ namespace Landetor.Business.Core.Placing
 
             pressureDropList.Add(f);
 
-            // The Efficiency 8 row gives 0.01 at diameter 75, more than at 63. Interpolation
-            // passes such values through unchanged.
             double eff2 = 8;
             f = //Efficiency 8
                 new efficiencyPressureDrop(eff2,
@@ -249,7 +247,7 @@ namespace Landetor.Business.Core.Placing
                         new tubeDiameterPressureDrop(40, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.022) }),
                         new tubeDiameterPressureDrop(50, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.0075) }),
                         new tubeDiameterPressureDrop(63, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.0025) }),
-                        new tubeDiameterPressureDrop(75, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.01) }),
+                        new tubeDiameterPressureDrop(75, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.001) }),
                         new tubeDiameterPressureDrop(90, new tubeTypePressureDrop[] {new tubeTypePressureDrop(6, 0.0003) })});
 
             pressureDropList.Add(f);
