@@ -431,7 +431,9 @@ namespace Landetor.Business.Core.Placing
 					{
 						Segment pathSeg = new Segment(connection.Path[i], connection.Path[i + 1]);
 						Vector2 toOtherClosest = pathSeg.ClosestTo(pt) - pt;
-						if (toOtherClosest.LengthSquare <= double.Epsilon)
+						// A point projected onto a slanted segment misses it by rounding, so a
+						// micrometre counts as on the path.
+						if (toOtherClosest.LengthSquare <= 1e-12)
 						{
 							return true;
 						}
