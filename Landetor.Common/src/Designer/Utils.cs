@@ -266,8 +266,8 @@ namespace Landetor.Common.Designer
         }
 
         /// <summary>
-        /// Short labels exist only for the types listed; quick-connector types and CloseCap fall to
-        /// default and throw.
+        /// Quick-connector types and CloseCap have no short label and take their full name; any
+        /// unlisted value throws.
         /// </summary>
         public static string GetConnectorTypeShortName(ConnectorType connType)
         {
@@ -280,6 +280,9 @@ namespace Landetor.Common.Designer
                 case ConnectorType.Trojnik: return Resource.Common.Trojnik_Short;
                 case ConnectorType.Trojnik_zraszacz: return Resource.Common.Trojnik_zraszacz_Short;
                 case ConnectorType.Rura_lacznik: return Resource.Common.Rura_lacznik_Short;
+                case ConnectorType.Szybkozlacza_przelot:
+                case ConnectorType.Szybkozlacza_kolanko:
+                case ConnectorType.CloseCap: return GetConnectorTypeName(connType);
 
                 case ConnectorType.Unknown: return "";
 
