@@ -74,14 +74,19 @@ namespace Landetor.Common.Designer.FileSource
                 // Standard output is read to the end before waiting, so a full output pipe cannot
                 // block the converter.
                 string output = process.StandardOutput.ReadToEnd();
-                // The wait gives up after 10 seconds; the image is then read whether or not the
-                // converter has finished.
-                process.WaitForExit(10000);
+                // The wait gives up after 10 seconds. Only a converter that finished and succeeded
+                // has written the temp image; otherwise it may still hold an earlier PDF's image.
+                bool converted = process.WaitForExit(10000) && process.ExitCode == 0;
                 process.Dispose();
 
                 if (!String.IsNullOrEmpty(output))
                 {
                     File.WriteAllText("log.txt", output);
+                }
+
+                if (!converted)
+                {
+                    return null;
                 }
 
                 // The image is read from the converter directory, where the relative temp file was
