@@ -135,6 +135,30 @@ namespace Landetor.Tests
         }
 
         [Fact]
+        public void GridPlacing_GivesNothingForABedSmallerThanTheRangeAndHandsACancelToItsCaller()
+        {
+            var args = new DripperPlacingArgs { AvailableDripper = new Dripper { Range = 1 }, UpdatePeriod = 10000 };
+            Assert.Empty(new DripperPlacingService().ExecuteGridPlacing(new DripperBound(Rect(0, 0, 0.3, 0.3)), args, null));
+
+            // The generator cancels through the token; the pool run must end and report it.
+            var cancelled = new DripperPlacingArgs { AvailableDripper = args.AvailableDripper, CancellationToken = new System.Threading.CancellationToken(true) };
+            var service = new DripperPlacingService();
+            var asyncResult = service.BeginExecuteGridPlacing(new DripperBound(Rect(0, 0, 4, 3)), cancelled, null, null, null);
+            Assert.Throws<OperationCanceledException>(() => service.EndExecuteGridPlacing(asyncResult));
+        }
+
+        [Fact]
+        public void IsPointOnSection_FindsAPointOfASlantedPath()
+        {
+            var section = new SprinklerSection();
+            section.Connections.Add(new SprinklerSectionConnection { Path = new List<Vector2> { new Vector2(0, 0), new Vector2(3, 7) } });
+
+            // A tenth of the way along, as a projection onto the path gives it.
+            Assert.True(section.IsPointOnSection(new Vector2(0.3, 0.7)));
+            Assert.False(section.IsPointOnSection(new Vector2(0.3, 0.8)));
+        }
+
+        [Fact]
         public void PolygonizeSprinklers_ClipsCirclesToTheOutlineAndDropsHeadsWithNoArea()
         {
             var parcel = new SprinklerBound(Rect(0, 0, 10, 10));
@@ -158,6 +182,7 @@ namespace Landetor.Tests
             // Rows are found exactly, and between rows the drop is interpolated.
             Assert.Equal(0.0105, SectionHydroCalculationsFactors.GetPressureDropFactor(3, 32, 6), 10);
             Assert.Equal(0.00775, SectionHydroCalculationsFactors.GetPressureDropFactor(2.5, 32, 6), 10);
+            Assert.Equal(0.00095, SectionHydroCalculationsFactors.GetPressureDropFactor(7.5, 75, 6), 10);
             // Below the first row and from the last row on, the end rows are used.
             Assert.Equal(0.004, SectionHydroCalculationsFactors.GetPressureDropFactor(0.5, 25, 6), 10);
             Assert.Equal(0.0003, SectionHydroCalculationsFactors.GetPressureDropFactor(8, 90, 6), 10);

@@ -73,8 +73,12 @@ namespace Landetor.Tests
             Assert.Equal("", Utils.GetConnectorTypeShortName(ConnectorType.Undefined));
 
             // The printout measures the name of every type, and lists the size of every part.
+            // A node takes the type of any catalogue connector, and is labelled with its short name.
             foreach (ConnectorType type in Enum.GetValues(typeof(ConnectorType)))
+            {
                 Assert.NotNull(Utils.GetConnectorTypeName(type));
+                Assert.NotNull(Utils.GetConnectorTypeShortName(type));
+            }
             foreach (ConnectorSize size in Enum.GetValues(typeof(ConnectorSize)))
                 Assert.NotNull(Utils.GetConnectorSizeName(size));
         }
